@@ -29,7 +29,7 @@ public class GameManager : MonoBehaviour {
 	//Change Display of level number with input text
 	public void changeLevelText(Text levelnumber)
 	{
-		if (Resources.Load<TextAsset> ("Level_" + (levelnumber.text).ToString ()) == null) {
+		if (Resources.Load<TextAsset> ("Level_" + (int.Parse (levelnumber.text) + 1).ToString ()) == null) {
 			SceneManager.LoadScene (3);
 		} else {
 			int NextLevel = (int.Parse (levelnumber.text)) + 1;

@@ -83,3 +83,23 @@ public class Level{
 		public T[] TutorialMessages;
 	
 	}
+
+//A tutorial message of a level, in its <Tutorial> list
+public class T{
+
+	public string Text;
+	public string Audio; //name in Resources
+	public string Pointer; //name in Resources
+	public float TextAreaPositionX;
+	public float TextAreaPositionY;
+	public float TextAreaWidth;
+	public float TextAreaHeight;
+	public int HasPointer; //Should be 1 or 0 >> Pointer shown
+	public float PointerWidth;
+	public float PointerHeight;
+	public float PointerPositionX;
+	public float PointerPositionY;
+	public float PointerScaleY;
+	public int ChangeGameState; //Should be 1 or 0 >> the click attacks
+	public string GameState; //"Playing"
+}

@@ -84,7 +84,7 @@ public class LoadingScreen : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(0.5f);
 		//Check to see if level exists, then set scene as level. Else go to You win scene (#3)
-		if (Resources.Load<TextAsset> ("Level_" +(levelnumber.text).ToString ()) == null) {
+		if (Resources.Load<TextAsset> ("Level_" +(int.Parse(levelnumber.text) + 1).ToString ()) == null) {
 			scene = 3;
 		} else {
 			int NextLevel = (int.Parse(levelnumber.text)) + 1;

@@ -151,6 +151,7 @@ namespace Completed
 
         void Awake()
         {
+            m_levelnumber = PlayerPrefs.GetInt("levelnumber");
             GM = SimpleGameManager.Instance;
             GM.SetGameState(GameState.PAUSED);
             beginning.SetActive(true);
@@ -162,6 +163,7 @@ namespace Completed
 
             GM = SimpleGameManager.instance;
             GM.SetGameState(GameState.PAUSED);
+            levelContainer = LevelContainer.LoadFromText(Resources.Load<TextAsset>("Level_" + (m_levelnumber).ToString()).text);
             LevelName.text = LevelName.text + "Random";
 
             float randomGoal;
@@ -1695,7 +1697,7 @@ namespace Completed
         {
             if (_scoreTotal < 1000)
             {
-                EndScore.text = EndScore.text + " " + _scoreTotal.ToString();
+                EndScore.text = _scoreTotal.ToString();
             }
             else
             {

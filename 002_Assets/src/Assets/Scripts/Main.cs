@@ -1351,6 +1351,8 @@ namespace Completed
         private void checkPattern(int psize, string pname)
         {
             infectToCount = 0;
+            infectToCount2 = 0;
+            infectToCount3 = 0;
             pat = 0;
             for (int x = 0; x <= _gridWidth - 1; x++)
             {
@@ -1365,9 +1367,27 @@ namespace Completed
                         infectToCount++;
                     }
 
+                    if (_arrayOfShapes[x, y].tag == infectTo2.ToString())
+                    {
+                        infectToCount2++;
+                    }
+                    if (_arrayOfShapes[x, y].tag == infectTo3.ToString())
+                    {
+                        infectToCount3++;
+                    }
                   
                     PercentText.text = infectToCount.ToString() + "/" + GoalAmountToWin1.ToString();
                     Goal1 = infectToCount;
+                    if (PercentToWin2)
+                    {
+                        GoalText2.text = infectToCount2.ToString() + "/" + GoalAmountToWin2.ToString();
+                        Goal2 = infectToCount2;
+                    }
+                    if (PercentToWin3)
+                    {
+                        GoalText3.text = infectToCount3.ToString() + "/" + GoalAmountToWin3.ToString();
+                        Goal3 = infectToCount3;
+                    }
                 }
             }
             if (pat == psize && pat != 0 && GM.gameState == GameState.SCORING)
@@ -1990,7 +2010,7 @@ namespace Completed
         {
             if (_scoreTotal < 1000)
             {
-                EndScore.text = EndScore.text + " " + _scoreTotal;
+                EndScore.text = _scoreTotal.ToString();
             }
             else
             {

@@ -1,0 +1,27 @@
+//States the game runs through
+public enum GameState { INTRO, PAUSED, PLAYING, SCORING, END, CREDITS }
+
+//One manager for the whole run, kept across scene loads
+public class SimpleGameManager {
+
+	private static SimpleGameManager manager;
+	public GameState gameState { get; private set; }
+
+	public static SimpleGameManager Instance {
+		get {
+			if (manager == null) {
+				manager = new SimpleGameManager();
+			}
+			return manager;
+		}
+	}
+
+	//same manager, under the name some callers use
+	public static SimpleGameManager instance {
+		get { return Instance; }
+	}
+
+	public void SetGameState(GameState state) {
+		gameState = state;
+	}
+}
