@@ -99,7 +99,8 @@ public class ScreenTests : GameTest
             Assert.NotEqual(before, o.transform.rotation);
             before = o.transform.rotation;
         }
-        Assert.Equal(new Vector3(1f, 2f, 3f).ToString(), o.transform.position.ToString());
+        Vector3 p = o.transform.position;
+        Assert.Equal(new[] { 1f, 2f, 3f }, new[] { MathF.Round(p.x, 4), MathF.Round(p.y, 4), MathF.Round(p.z, 4) });
     }
 
     [Fact]

@@ -99,7 +99,7 @@ public class MenuScene
         objects["LowestLevel"] = 1;
         objects["MaxLevel"] = count;
         Scenes.Behaviour<BeakerCount>(objects, "BeakerCounter");
-        Scenes.Add<Text>(objects, "loadingText", null).enabled = false;
+        Scenes.Add<Text>(objects, "loadingText").enabled = false;
         Scenes.Add<Text>(objects, "SliderText");
         foreach (string name in new[] { "LoadingBackground", "SliderBackground" })
             Scenes.Add<Image>(objects, name).enabled = false;
