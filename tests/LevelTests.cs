@@ -200,23 +200,36 @@ public class LevelTests : GameTest
 <Attackers>0,1,2,3,3</Attackers><Directions>5,5,5,5,5</Directions><Moves>5</Moves><InfectTo>4</InfectTo>
 <GoalAmountToWin1>30</GoalAmountToWin1><BombTime>100</BombTime></Level></Levels></LevelCollection>";
 
-    [Fact]
-    public void AttackersTurnEachKindByTheirTable()
+    //plays the level text as level 9, from a file beside the game's levels
+    static void PlayRules(string level, Action<LevelScene> play)
     {
         string file = Path.Combine(AppContext.BaseDirectory, "Resources", "Level_9.xml");
-        File.WriteAllText(file, RulesLevel);
+        File.WriteAllText(file, level);
         try
         {
-            LevelScene scene = Play(9);
-            for (int x = 0; x < 5; x++)
-                scene.Click(x, 2);
-            Assert.Equal(new[] { "00012.", "00123.", "12344.", "23444.", "3B333." }, Enumerable.Range(0, 5).Select(x => Column(scene, x)));
-            //the Score table for the crystal goal
-            Assert.Equal("5676", scene.Text("ScoreText").text);
+            play(Play(9));
         }
         finally
         {
             File.Delete(file);
         }
     }
+
+    [Fact]
+    public void AttackersTurnEachKindByTheirTable() => PlayRules(RulesLevel, scene =>
+    {
+        for (int x = 0; x < 5; x++)
+            scene.Click(x, 2);
+        Assert.Equal(new[] { "00012.", "00123.", "12344.", "23444.", "3B333." }, Enumerable.Range(0, 5).Select(x => Column(scene, x)));
+        //the Score table for the crystal goal
+        Assert.Equal("5676", scene.Text("ScoreText").text);
+    });
+
+    [Fact]
+    public void ScoreUnderAThousandShownAsItIs() => PlayRules(RulesLevel.Replace("<Moves>5</Moves>", "<Moves>1</Moves>"), scene =>
+    {
+        scene.Click(0, 2);
+        scene.Finish();
+        Assert.Equal(new[] { "Try again", "587" }, new[] { scene.Text("EndResult").text, scene.Text("EndScore").text });
+    });
 }
