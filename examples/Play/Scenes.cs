@@ -28,6 +28,14 @@ public static class Scenes
         return c;
     }
 
+    //a UI button: its Image and the Button on one object
+    public static Button Button(string name, Transform parent = null)
+    {
+        GameObject o = Make(name, parent);
+        o.AddComponent<Image>();
+        return o.AddComponent<Button>();
+    }
+
     //adds a behaviour on an inactive object, fills its fields, then makes it active (its Awake), as a scene loads
     public static T Behaviour<T>(Dictionary<string, object> scene, string name, Transform parent = null) where T : MonoBehaviour, new()
     {
@@ -88,9 +96,8 @@ public class MenuScene
         for (int n = 1; n <= count; n++)
         {
             objects["levelnumber"] = n;
-            GameObject button = Scenes.Make("Level " + n);
-            button.AddComponent<Image>();
-            objects["ButtonLevel"] = button.AddComponent<Button>();
+            Button button = Scenes.Button("Level " + n);
+            objects["ButtonLevel"] = button;
             for (int i = 1; i <= 3; i++)
                 Scenes.Add<Image>(objects, "Beaker" + i, button.transform);
             levels.Add(Scenes.Behaviour<PlayLevel>(objects, "PlayLevel " + n));
@@ -157,11 +164,7 @@ public class LevelScene
         foreach (string name in new[] { "LevelBackground", "ImageGoal", "GoalImage1", "GoalImage2", "GoalImage3" })
             Scenes.Add<Image>(o, name, ui);
         foreach (string name in new[] { "PauseButton", "BackToLevelButton", "InfoButton" })
-        {
-            GameObject button = Scenes.Make(name, ui);
-            button.AddComponent<Image>();
-            o[name] = button.AddComponent<Button>();
-        }
+            o[name] = Scenes.Button(name, ui);
         Text("LevelName").text = "Level";
         Text("HighScoreText").text = "High score: ";
         Put("Info");
@@ -189,9 +192,7 @@ public class LevelScene
         Text("EndHighScore").text = "High score:";
         for (int i = 1; i <= 3; i++)
             Put("beaker" + i, end.transform, false);
-        GameObject next = Put("Next", end.transform);
-        next.AddComponent<Image>();
-        o["btnNextButton"] = next.AddComponent<Button>();
+        o["btnNextButton"] = Scenes.Button("Next", end.transform);
         o["CurrentLevel"] = o["LevelNumber"];
         Scenes.Behaviour<NextButton>(o, "NextButton", end.transform);
 
