@@ -145,6 +145,13 @@ public class LevelTests : GameTest
         scene.Finish();
         Assert.Equal(scene.Text("EndResult").text == "Success" ? 1 : 0, PlayerPrefs.GetInt("playerlevel1Won"));
         Assert.Equal(scene.Text("EndScore").text, PlayerPrefs.GetInt("playerlevel1Score").ToString());
+
+        //Next follows the level's number: none after the last level, once won (a drawn goal of 0 is met at once on its blank board)
+        for (int i = 0; i < 50 && (i == 0 || scene.State == GameState.PLAYING); i++)
+            scene = Play(3, random: true);
+        scene.Finish();
+        Assert.Equal("Success", scene.Text("EndResult").text);
+        Assert.False(((Button)scene.objects["btnNextButton"]).interactable);
     }
 
     [Fact]

@@ -165,6 +165,7 @@ namespace Completed
             GM.SetGameState(GameState.PAUSED);
             levelContainer = LevelContainer.LoadFromText(Resources.Load<TextAsset>("Level_" + (m_levelnumber).ToString()).text);
             LevelName.text = LevelName.text + "Random";
+            LevelNumber.text = m_levelnumber.ToString();
 
             float randomGoal;
             randomGoal = Random.Range(25, 64);
