@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Completed;
 using UnityEngine;
 using UnityEngine.UI;
@@ -140,19 +141,44 @@ public class LevelTests : GameTest
         Assert.Equal("33.", scene.Cell(1, 1)[0] + scene.Cell(4, 4).Substring(0, 1) + scene.Cell(5, 5)[0]);
         Assert.Equal(new[] { Plus, Plus, "300(00,01)" }, scene.Queue());
         Assert.InRange(scene.Field<int>("infectTo"), 0, 4);
-        foreach (var (x, y) in new[] { (1, 1), (4, 4), (1, 4), (4, 1) })
+        //25 to 63 percent of the board's 36 cells
+        Assert.InRange(scene.Field<int>("GoalAmountToWin1"), 9, 23);
+        //cells outside the pattern, which locks at once when solid is drawn
+        foreach (var (x, y) in new[] { (4, 4), (1, 4), (4, 1), (1, 4) })
             scene.Click(x, y);
         scene.Finish();
         Assert.Equal(scene.Text("EndResult").text == "Success" ? 1 : 0, PlayerPrefs.GetInt("playerlevel1Won"));
+        //the rolling score stops at the total, and that is saved
+        Assert.Equal(scene.Field<int>("_scoreTotal").ToString(), scene.Text("EndScore").text);
         Assert.Equal(scene.Text("EndScore").text, PlayerPrefs.GetInt("playerlevel1Score").ToString());
-
-        //Next follows the level's number: none after the last level, once won (a drawn goal of 0 is met at once on its blank board)
-        for (int i = 0; i < 50 && (i == 0 || scene.State == GameState.PLAYING); i++)
-            scene = Play(3, random: true);
-        scene.Finish();
-        Assert.Equal("Success", scene.Text("EndResult").text);
-        Assert.False(((Button)scene.objects["btnNextButton"]).interactable);
     }
+
+    //24 vapors, two of them a pattern; 3 of each other kind
+    const string VaporLevel = @"<LevelCollection><Levels><Level name=""Vapor""><GoalText>vapor</GoalText><Board>
+0,p1,0,p1,0,o,0,o,0,o,0,o,
+0,o,0,o,0,o,0,o,0,o,0,o,
+0,o,0,o,0,o,0,o,0,o,0,o,
+0,o,0,o,0,o,0,o,0,o,0,o,
+1,o,1,o,1,o,2,o,2,o,2,o,
+3,o,3,o,3,o,4,o,4,o,4,o</Board><NumberofAttackersShown>0</NumberofAttackersShown>
+<Attackers>0</Attackers><Directions>0</Directions><Moves>1</Moves><InfectTo>4</InfectTo></Level></Levels></LevelCollection>";
+
+    [Fact]
+    public void RandomLevelWonOnItsDrawnKind() => WithRules(VaporLevel, () =>
+    {
+        //until vapor is drawn: its goal is met at once
+        LevelScene scene = null;
+        for (int i = 0; i < 100 && (i == 0 || scene.Field<int>("infectTo") != 0); i++)
+            scene = Play(9, random: true);
+        Assert.Equal("bw vapor", ((Image)scene.objects["GoalImage1"]).sprite.name);
+        Assert.Equal("0*0*", scene.Cell(0, 0) + scene.Cell(0, 1));
+        scene.Finish();
+        //5000 success + 1 move x 1000 + 2 pattern tiles x 250
+        Assert.Equal(new[] { "Success", "6500" }, new[] { scene.Text("EndResult").text, scene.Text("EndScore").text });
+        Assert.Equal(new[] { 1, 6500 }, new[] { PlayerPrefs.GetInt("playerlevel9Won"), PlayerPrefs.GetInt("playerlevel9Score") });
+        //Next follows the level's number: there is no level 10
+        Assert.False(((Button)scene.objects["btnNextButton"]).interactable);
+    }, "bw vapor", "bw crystal");
 
     [Fact]
     public void PauseAndResumeTheGame()
@@ -207,20 +233,26 @@ public class LevelTests : GameTest
 <Attackers>0,1,2,3,3</Attackers><Directions>5,5,5,5,5</Directions><Moves>5</Moves><InfectTo>4</InfectTo>
 <GoalAmountToWin1>30</GoalAmountToWin1><BombTime>100</BombTime></Level></Levels></LevelCollection>";
 
-    //plays the level text as level 9, from a file beside the game's levels
-    static void PlayRules(string level, Action<LevelScene> play)
+    //the level text is level 9, a file beside the game's levels, with blank art of those names, while play runs
+    static void WithRules(string level, Action play, params string[] art)
     {
-        string file = Path.Combine(AppContext.BaseDirectory, "Resources", "Level_9.xml");
-        File.WriteAllText(file, level);
+        string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        string[] files = art.Select(name => Path.Combine(folder, name + ".png")).Prepend(Path.Combine(folder, "Level_9.xml")).ToArray();
+        File.WriteAllText(files[0], level);
+        foreach (string file in files.Skip(1))
+            File.WriteAllText(file, "");
         try
         {
-            play(Play(9));
+            play();
         }
         finally
         {
-            File.Delete(file);
+            foreach (string file in files)
+                File.Delete(file);
         }
     }
+
+    static void PlayRules(string level, Action<LevelScene> play) => WithRules(level, () => play(Play(9)));
 
     [Fact]
     public void AttackersTurnEachKindByTheirTable() => PlayRules(RulesLevel, scene =>
@@ -239,4 +271,16 @@ public class LevelTests : GameTest
         scene.Finish();
         Assert.Equal(new[] { "Try again", "587" }, new[] { scene.Text("EndResult").text, scene.Text("EndScore").text });
     });
+
+    //36 random cells with no vapor would be a chance of (3/4)^36
+    [Fact]
+    public void RandomGemsSkipOnlyTheGoalKinds()
+    {
+        string board = string.Join(",", Enumerable.Repeat("-1,o", 36));
+        string kinds = "";
+        PlayRules(Regex.Replace(RulesLevel, "<Board>[^<]*</Board>", "<Board>" + board + "</Board>"), scene =>
+            kinds = string.Concat(Enumerable.Range(0, 6).Select(x => Column(scene, x))));
+        Assert.DoesNotContain('4', kinds);
+        Assert.Contains('0', kinds);
+    }
 }

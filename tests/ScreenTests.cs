@@ -48,8 +48,10 @@ public class ScreenTests : GameTest
         gm.PlaySound(sound);
         Assert.True(door.isPlaying && sound.isPlaying);
         PlayerPrefs.SetInt("playerlevel", 2);
+        PlayerPrefs.SetInt("playerlevel1Won", 1);
+        PlayerPrefs.SetInt("playerlevel1BeakerCount", 3);
         gm.DeleteProfile();
-        Assert.Equal(-1, PlayerPrefs.GetInt("playerlevel", -1));
+        Assert.Equal(new[] { -1, -1, -1 }, new[] { PlayerPrefs.GetInt("playerlevel", -1), PlayerPrefs.GetInt("playerlevel1Won", -1), PlayerPrefs.GetInt("playerlevel1BeakerCount", -1) });
         gm.GoToLink("https://example.org/lab");
         gm.ExitGame();
         Assert.Equal("https://example.org/lab", Application.urlOpened);

@@ -77,6 +77,7 @@ namespace UnityEngine
     {
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
+        public static int Min(int a, int b) => Math.Min(a, b);
     }
 
     public static class Random

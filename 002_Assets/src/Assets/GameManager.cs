@@ -134,7 +134,7 @@ public class GameManager : MonoBehaviour {
 	//Delete Profile
 	public void DeleteProfile()
 	{
-		PlayerPrefs.DeleteKey("playerlevel");
+		PlayerPrefs.DeleteAll();
 	}
 
 	//open to a link

@@ -174,27 +174,27 @@ namespace Completed
             randomInfect = Random.Range(0, 5);
             infectTo = randomInfect;
             
-            GoalAmountToWin1 = Mathf.RoundToInt(randomGoal / 75);
+            GoalAmountToWin1 = Mathf.RoundToInt(randomGoal / 100 * _gridWidth * _gridHeight); //25 to 63 percent of the board
             PercentText.text = 0 + "/" + GoalAmountToWin1.ToString();
             
 
-            if (levelContainer.Levels[0].InfectTo == 0)
+            if (infectTo == 0)
             {
                 GoalImage1.sprite = Resources.Load<Sprite>("bw vapor");
             }
-            if (levelContainer.Levels[0].InfectTo == 1)
+            if (infectTo == 1)
             {
                 GoalImage1.sprite = Resources.Load<Sprite>("bw liquid");
             }
-            if (levelContainer.Levels[0].InfectTo == 2)
+            if (infectTo == 2)
             {
                 GoalImage1.sprite = Resources.Load<Sprite>("bw blob");
             }
-            if (levelContainer.Levels[0].InfectTo == 3)
+            if (infectTo == 3)
             {
                 GoalImage1.sprite = Resources.Load<Sprite>("bw solid");
             }
-            if (levelContainer.Levels[0].InfectTo == 4)
+            if (infectTo == 4)
             {
                 GoalImage1.sprite = Resources.Load<Sprite>("bw crystal");
             }
@@ -232,6 +232,7 @@ namespace Completed
             else
             {
                 PercentToWin2 = false;
+                infectTo2 = -1; //no second goal: matches no gem
                 GoalImage2.gameObject.SetActive(false);
                 GoalText2.gameObject.SetActive(false);
             }
@@ -269,6 +270,7 @@ namespace Completed
             else
             {
                 PercentToWin3 = false;
+                infectTo3 = -1; //no third goal: matches no gem
                 GoalImage3.gameObject.SetActive(false);
                 GoalText3.gameObject.SetActive(false);
             }
@@ -798,10 +800,10 @@ namespace Completed
                                     tempDir = dir[i];
                                     if (tempDir == "-1")
                                     {
-                                        int tempNum = Random.Range(0, 4);
+                                        int tempNum = Random.Range(0, 8);
                                         if (tempNum >= 4)
                                         {
-                                            int tempNum1 = Random.Range(8, 11);
+                                            int tempNum1 = Random.Range(8, 12);
                                             switch (tempNum1)
                                             {
                                                 case 8:
@@ -1294,7 +1296,7 @@ namespace Completed
                                     {
                                         newGem = gem;
                                     }
-                                    Destroy(particle , 1.0f);
+                                    Destroy(particle.gameObject, 1.0f);
                                 }
                                 else
                                 {
@@ -1324,7 +1326,7 @@ namespace Completed
                                         {
                                             newGem = 2;
                                         }
-                                        Destroy(particle, 1.0f);
+                                        Destroy(particle.gameObject, 1.0f);
                                     }
                                     if (attackGem == 200)
                                     {
@@ -1352,7 +1354,7 @@ namespace Completed
                                         {
                                             newGem = 3;
                                         }
-                                        Destroy(particle, 1.0f);
+                                        Destroy(particle.gameObject, 1.0f);
                                     }
                                     if (attackGem == 300)
                                     {
@@ -1380,7 +1382,7 @@ namespace Completed
                                         {
                                             newGem = 4;
                                         }
-                                        Destroy(particle, 1.0f);
+                                        Destroy(particle.gameObject, 1.0f);
                                     }
                                     if (attackGem == 400)
                                     {
@@ -1408,7 +1410,7 @@ namespace Completed
                                         {
                                             newGem = 4;
                                         }
-                                        Destroy(particle, 1.0f);
+                                        Destroy(particle.gameObject, 1.0f);
                                     }
                                     if (attackGem == 500)
                                     {
@@ -1610,6 +1612,7 @@ namespace Completed
                 }
                 if (win >= 1)
                 {
+                    _scoreTotal = _scoreTotal + 5000;
                     EndResult.text = "Success";
                 }
                 else
@@ -1626,6 +1629,7 @@ namespace Completed
                 }
                 if (win >= 1)
                 {
+                    _scoreTotal = _scoreTotal + 5000;
                     EndResult.text = "Success";
                 }
                 else
@@ -1698,6 +1702,7 @@ namespace Completed
         {
             if (_scoreTotal < 1000)
             {
+                EndRollingScore = _scoreTotal;
                 EndScore.text = _scoreTotal.ToString();
             }
             else
@@ -1717,7 +1722,7 @@ namespace Completed
                         }
                         else
                         {
-                            EndRollingScore = EndRollingScore + 121;
+                            EndRollingScore = Mathf.Min(EndRollingScore + 121, _scoreTotal);
                             EndScore.text = EndRollingScore.ToString();
                         }
                     }

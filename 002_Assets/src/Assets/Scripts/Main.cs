@@ -280,6 +280,7 @@ namespace Completed
                 else
                 {
                     PercentToWin2 = false;
+                    infectTo2 = -1; //no second goal: matches no gem
                     GoalImage2.gameObject.SetActive(false);
                     GoalText2.gameObject.SetActive(false);
                 }
@@ -317,6 +318,7 @@ namespace Completed
                 else
                 {
                     PercentToWin3 = false;
+                    infectTo3 = -1; //no third goal: matches no gem
                     GoalImage3.gameObject.SetActive(false);
                     GoalText3.gameObject.SetActive(false);
                 }
@@ -1086,11 +1088,11 @@ namespace Completed
                                     if (testString == "-1")
                                     {
                                         int a;
-                                        a = Random.Range(0, 4);
+                                        a = Random.Range(0, 8);
                                         if (a >= 4)
                                         {
                                             int b;
-                                            b = Random.Range(8, 11);
+                                            b = Random.Range(8, 12);
                                             switch (b)
                                             {
                                                 case 8:
@@ -1544,7 +1546,7 @@ namespace Completed
                                 {
                                     newGem = gem;
                                 }
-                                Destroy(partSystemObj, 1);
+                                Destroy(partSystemObj.gameObject, 1);
                             }
                             else
                             {
@@ -1577,7 +1579,7 @@ namespace Completed
                                     {
                                         newGem = 2;
                                     }
-                                    Destroy(partSystemObj, 1);
+                                    Destroy(partSystemObj.gameObject, 1);
 
                                 }
                                 if (attackGem == 200)      //fire attack
@@ -1608,7 +1610,7 @@ namespace Completed
                                     {
                                         newGem = 3;
                                     }
-                                    Destroy(partSystemObj, 1);
+                                    Destroy(partSystemObj.gameObject, 1);
 
                                 }
                                 if (attackGem == 300)           //fire extinguisher attack
@@ -1640,7 +1642,7 @@ namespace Completed
                                     {
                                         newGem = 4;
                                     }
-                                    Destroy(partSystemObj, 1);
+                                    Destroy(partSystemObj.gameObject, 1);
 
                                 }
                                 if (attackGem == 400)               //ice attack
@@ -1671,7 +1673,7 @@ namespace Completed
                                     {
                                         newGem = 4;
                                     }
-                                    Destroy(partSystemObj, 1);
+                                    Destroy(partSystemObj.gameObject, 1);
 
                                 }
 
@@ -2029,7 +2031,7 @@ namespace Completed
                         }
                         else
                         {
-                            EndRollingScore = EndRollingScore + 121;
+                            EndRollingScore = Mathf.Min(EndRollingScore + 121, _scoreTotal);
                             EndScore.text = EndRollingScore.ToString();
                         }
                     }
