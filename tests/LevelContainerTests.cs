@@ -16,7 +16,7 @@ public class LevelContainerTests : GameTest
         LevelContainer levels = LevelContainer.LoadFromText(Text);
         Level level = levels.Levels[0];
         Assert.Equal(new object[] { "Test", "1,o", 3, 1, 2 }, new object[] { level.Name, level.Board, level.Moves, level.HasTutorial, level.TutorialMessages.Length });
-        T m = level.TutorialMessages[0];
+        TutorialMessage m = level.TutorialMessages[0];
         Assert.Equal(new[] { "Hi", "Hello", "Arrow", "Playing" }, new[] { m.Text, m.Audio, m.Pointer, m.GameState });
         Assert.Equal(new[] { 1f, 2f, 3f, 4f, 5f, 6f, -7f, 8f, -1f }, new[] { m.TextAreaPositionX, m.TextAreaPositionY, m.TextAreaWidth, m.TextAreaHeight, m.PointerWidth, m.PointerHeight, m.PointerPositionX, m.PointerPositionY, m.PointerScaleY });
         Assert.Equal(new[] { 1, 1 }, new[] { m.HasPointer, m.ChangeGameState });

@@ -80,12 +80,12 @@ public class Level{
 		[XmlArray("Tutorial")]
 		[XmlArrayItem("Message")]
 		
-		public T[] TutorialMessages;
+		public TutorialMessage[] TutorialMessages;
 	
 	}
 
 //A tutorial message of a level, in its <Tutorial> list
-public class T{
+public class TutorialMessage{
 
 	public string Text;
 	public string Audio; //name in Resources
