@@ -66,10 +66,10 @@ public class ScreenTests : GameTest
         button.enabled = false;
         Intro intro = Scenes.Behaviour<Intro>(new() { ["ButtonObject"] = button }, "Intro");
         Frames(1);
-        Assert.Equal(GameState.PAUSED, SimpleGameManager.Instance.gameState);
+        Assert.Equal(GameState.PAUSED, SimpleGameManager.instance.gameState);
         intro.SetGameStatePlaying = true;
         Frames(1);
-        Assert.Equal(GameState.PLAYING, SimpleGameManager.Instance.gameState);
+        Assert.Equal(GameState.PLAYING, SimpleGameManager.instance.gameState);
         Assert.True(button.enabled);
     }
 

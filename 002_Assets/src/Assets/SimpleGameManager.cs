@@ -7,18 +7,13 @@ public class SimpleGameManager {
 	private static SimpleGameManager manager;
 	public GameState gameState { get; private set; }
 
-	public static SimpleGameManager Instance {
+	public static SimpleGameManager instance {
 		get {
 			if (manager == null) {
 				manager = new SimpleGameManager();
 			}
 			return manager;
 		}
-	}
-
-	//same manager, under the name some callers use
-	public static SimpleGameManager instance {
-		get { return Instance; }
 	}
 
 	public void SetGameState(GameState state) {

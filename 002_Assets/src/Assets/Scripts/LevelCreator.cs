@@ -152,7 +152,7 @@ namespace Completed
         void Awake()
         {
             m_levelnumber = PlayerPrefs.GetInt("levelnumber");
-            GM = SimpleGameManager.Instance;
+            GM = SimpleGameManager.instance;
             GM.SetGameState(GameState.PAUSED);
             beginning.SetActive(true);
         }

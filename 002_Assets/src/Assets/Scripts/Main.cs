@@ -185,7 +185,7 @@ namespace Completed
         {
          
             m_levelnumber = PlayerPrefs.GetInt("levelnumber");
-            GM = SimpleGameManager.Instance;
+            GM = SimpleGameManager.instance;
             GM.SetGameState(GameState.PAUSED);
             beginning.SetActive(true);
         }
