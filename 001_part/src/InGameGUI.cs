@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
 [System.Serializable]
-public class InGameGUI : UnityEngine.MonoBehaviour
+public class InGameGUI : MonoBehaviour
 {
     public string guiMode;
     public InGameGUI()
@@ -15,9 +15,9 @@ public class InGameGUI : UnityEngine.MonoBehaviour
     }
     public virtual void Update()
     {
-        if (UnityEngine.Input.GetKeyDown("escape"))
+        if (Input.GetKeyDown("escape"))
         {
-            UnityEngine.Time.timeScale = (float)0;
+            Time.timeScale = 0;
             this.guiMode = "Paused";
         }
     }
@@ -25,49 +25,43 @@ public class InGameGUI : UnityEngine.MonoBehaviour
     {
         if (this.guiMode == "Paused")
         {
-            var resumeButton = UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 75, UnityEngine.Screen.height / 2 - 15, 150, 30), "Resume");
-            if (resumeButton)
+            if (GUI.Button(new Rect(Screen.width / 2 - 75, Screen.height / 2 - 15, 150, 30), "Resume"))
             {
-                UnityEngine.Time.timeScale = (float)1;
+                Time.timeScale = 1;
                 this.guiMode = "InGame";
             }
-            var exitToMenuButton = UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 75, UnityEngine.Screen.height / 2 + 40, 150, 30), "Exit to Main Menu");
-            if (exitToMenuButton)
+            if (GUI.Button(new Rect(Screen.width / 2 - 75, Screen.height / 2 + 40, 150, 30), "Exit to Main Menu"))
             {
-                UnityEngine.Time.timeScale = (float)1;
-                UnityEngine.Application.LoadLevel(0);
+                Time.timeScale = 1;
+                Application.LoadLevel(0);
             }
         }
         if (this.guiMode == "Win")
         {
-            var nextLevelButton = UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 75, UnityEngine.Screen.height / 2 - 15, 150, 30), "Next Level");
-            if (nextLevelButton)
+            if (GUI.Button(new Rect(Screen.width / 2 - 75, Screen.height / 2 - 15, 150, 30), "Next Level"))
             {
-                UnityEngine.Time.timeScale = (float)1;
-                UnityEngine.Application.LoadLevel(UnityEngine.Application.loadedLevel + 1);
+                Time.timeScale = 1;
+                Application.LoadLevel(Application.loadedLevel + 1);
                 this.guiMode = "InGame";
             }
-            var exitToMenuButton = UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 75, UnityEngine.Screen.height / 2 + 40, 150, 30), "Exit to Main Menu");
-            if (exitToMenuButton)
+            if (GUI.Button(new Rect(Screen.width / 2 - 75, Screen.height / 2 + 40, 150, 30), "Exit to Main Menu"))
             {
-                UnityEngine.Time.timeScale = (float)1;
-                UnityEngine.Application.LoadLevel(0);
+                Time.timeScale = 1;
+                Application.LoadLevel(0);
             }
         }
         if (this.guiMode == "Lose")
         {
-            var tryAgainButton = UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 75, UnityEngine.Screen.height / 2 - 15, 150, 30), "Try again");
-            if (tryAgainButton)
+            if (GUI.Button(new Rect(Screen.width / 2 - 75, Screen.height / 2 - 15, 150, 30), "Try again"))
             {
-                UnityEngine.Time.timeScale = (float)1;
-                UnityEngine.Application.LoadLevel(UnityEngine.Application.loadedLevel);
+                Time.timeScale = 1;
+                Application.LoadLevel(Application.loadedLevel);
                 this.guiMode = "InGame";
             }
-            var exitToMenuButton = UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 75, UnityEngine.Screen.height / 2 + 40, 150, 30), "Exit to Main Menu");
-            if (exitToMenuButton)
+            if (GUI.Button(new Rect(Screen.width / 2 - 75, Screen.height / 2 + 40, 150, 30), "Exit to Main Menu"))
             {
-                UnityEngine.Time.timeScale = (float)1;
-                UnityEngine.Application.LoadLevel(0);
+                Time.timeScale = 1;
+                Application.LoadLevel(0);
             }
         }
     }
@@ -76,15 +70,14 @@ public class InGameGUI : UnityEngine.MonoBehaviour
     }
     public virtual void Win()
     {
-        UnityEngine.Time.timeScale = (float)0;
+        Time.timeScale = 0;
         this.guiMode = "Win";
-        var level = UnityEngine.Application.loadedLevel + 1;
-        UnityEngine.PlayerPrefs.SetInt("playerlevel", level);
+        PlayerPrefs.SetInt("playerlevel", Application.loadedLevel + 1);
     }
-    public virtual System.Collections.IEnumerator Lose()
+    public virtual IEnumerator Lose()
     {
-        yield return new UnityEngine.WaitForSeconds((float)2);
-        UnityEngine.Time.timeScale = (float)0;
+        yield return new WaitForSeconds(2);
+        Time.timeScale = 0;
         this.guiMode = "Lose";
     }
     public virtual void Main()
