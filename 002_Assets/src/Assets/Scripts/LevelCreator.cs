@@ -370,7 +370,7 @@ namespace Completed
                                 infectToCount3++;
                             }
                             
-                            GameObject square = (GameObject)Instantiate(_listOfGems[gemIndex], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                            GameObject square = Instantiate(_listOfGems[gemIndex], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
                             square.transform.parent = GameBoard.transform;
                             square.tag = gemIndex.ToString();
 
@@ -399,7 +399,7 @@ namespace Completed
                                 infectToCount3++;
                             }
                             
-                            GameObject square = (GameObject)Instantiate(_listOfGems[tz], new Vector3(tempYpos, tempXpos, 0f), transform.rotation);
+                            GameObject square = Instantiate(_listOfGems[tz], new Vector3(tempYpos, tempXpos, 0f), transform.rotation);
                             square.transform.parent = GameBoard.transform;
                             if (tz == 5)
                             {   
@@ -422,7 +422,7 @@ namespace Completed
                         else
                         {
                             int x = 6;
-                            GameObject square1 = (GameObject)Instantiate(_listOfGems[x], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                            GameObject square1 = Instantiate(_listOfGems[x], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
                             square1.transform.parent = GameBoard.transform;
                             square1.tag = "1000";
                             _arrayOfShapes[j, k] = square1;
@@ -431,34 +431,34 @@ namespace Completed
 
                             if (tempArray[a] == "p1")
                             {
-                                GameObject square2 = (GameObject)Instantiate(p1Pattern, new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                                GameObject square2 = Instantiate(p1Pattern, new Vector3(tempYpos, tempXpos, 0), transform.rotation);
                                 square2.transform.parent = GameBoard.transform;
                                 _arrayOfBackground[j, k] = square2;
                                 p1size++;
                             }
                             if (tempArray[a] == "p2")
                             {
-                                GameObject square3 = (GameObject)Instantiate(p2Pattern, new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                                GameObject square3 = Instantiate(p2Pattern, new Vector3(tempYpos, tempXpos, 0), transform.rotation);
                                 square3.transform.parent = GameBoard.transform;
                                 _arrayOfBackground[j, k] = square3;
                                 p2size++;
                             }
                             if (tempArray[a] == "p3")
                             {
-                                GameObject square4 = (GameObject)Instantiate(p3Pattern, new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                                GameObject square4 = Instantiate(p3Pattern, new Vector3(tempYpos, tempXpos, 0), transform.rotation);
                                 square4.transform.parent = GameBoard.transform;
                                 _arrayOfBackground[j, k] = square4;
                                 p3size++;
                             }
                             if (tempArray[a] == "o")
                             {
-                                GameObject background1 = (GameObject)Instantiate(background, new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                                GameObject background1 = Instantiate(background, new Vector3(tempYpos, tempXpos, 0), transform.rotation);
                                 background1.transform.parent = GameBoard.transform;
                                 _arrayOfBackground[j, k] = background1;
                             }
                             if (tempArray[a] == "b")
                             {
-                                GameObject blank = (GameObject)Instantiate(_listOfGems[6], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                                GameObject blank = Instantiate(_listOfGems[6], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
                                 blank.transform.parent = GameBoard.transform;
                                 _arrayOfBackground[j, k] = blank;
                                 blankCount++;
@@ -483,7 +483,7 @@ namespace Completed
                     randomDirection = Random.Range(int.Parse(tempRangeDir[0]), (int.Parse(tempRangeDir[1]) + 1));
                     tempDir[l] = randomDirection.ToString();
                 }
-                GameObject square = (GameObject)Instantiate(_listOfDirections[int.Parse(tempDir[l])], new Vector3(0.9f + l, 7.5f, -0.2f), transform.rotation);
+                GameObject square = Instantiate(_listOfDirections[int.Parse(tempDir[l])], new Vector3(0.9f + l, 7.5f, -0.2f), transform.rotation);
                 square.transform.parent = GameBoard.transform;
                 if (l > numOfAttackersToDisplay)
                 {
@@ -507,7 +507,7 @@ namespace Completed
                     randomAttacker = Random.Range(int.Parse(tempRangeAtt[0]), (int.Parse(tempRangeAtt[1]) + 1));
                     tempAtt[l] = randomAttacker.ToString();
                 }
-                GameObject square = (GameObject)Instantiate(_listOfAttackers[int.Parse(tempAtt[l])], new Vector3(0.9f + l, 7.5f, -0.15f), transform.rotation);
+                GameObject square = Instantiate(_listOfAttackers[int.Parse(tempAtt[l])], new Vector3(0.9f + l, 7.5f, -0.15f), transform.rotation);
                 square.transform.parent = GameBoard.transform;
                 if (l > numOfAttackersToDisplay)
                 {
@@ -1121,7 +1121,7 @@ namespace Completed
                             if (_arrayOfShapes[j, k].tag == infectTo.ToString())
                             {
                                 ScoretimeRemaining = ScoretimeRemaining + .18f;
-                                GameObject go = Instantiate(timer, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0f), transform.rotation) as GameObject;
+                                GameObject go = Instantiate(timer, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0f), transform.rotation);
                                 go.layer = 6;
                                 go.GetComponent<TextMesh>().fontSize = 80;
                                 go.GetComponent<TextMesh>().text = "250";
@@ -1133,7 +1133,7 @@ namespace Completed
                             if (_arrayOfShapes[j, k].tag == infectTo2.ToString())
                             {
                                 ScoretimeRemaining = ScoretimeRemaining + .18f;
-                                GameObject go = Instantiate(timer, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0f), transform.rotation) as GameObject;
+                                GameObject go = Instantiate(timer, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0f), transform.rotation);
                                 go.layer = 6;
                                 go.GetComponent<TextMesh>().fontSize = 80;
                                 go.GetComponent<TextMesh>().text = "1000";
@@ -1145,7 +1145,7 @@ namespace Completed
                             if (_arrayOfShapes[j, k].tag == infectTo3.ToString())
                             {
                                 ScoretimeRemaining = ScoretimeRemaining + .18f;
-                                GameObject go = Instantiate(timer, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0f), transform.rotation) as GameObject;
+                                GameObject go = Instantiate(timer, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0f), transform.rotation);
                                 go.layer = 6;
                                 go.GetComponent<TextMesh>().fontSize = 80;
                                 go.GetComponent<TextMesh>().text = "1000";
@@ -1194,7 +1194,7 @@ namespace Completed
             for (int i = 0; i <= 2; i++)
             {
                 //Instead of creating the quaternion with a built in function I'm going to make my own with a random number to get the random effects I want.
-                _currentParticleEffets.Add(Instantiate(_particleEffect, new Vector3(Random.Range(0, _arrayOfShapes.GetUpperBound(0) + 1), Random.Range(0, _arrayOfShapes.GetUpperBound(1) + 1), -1), new Quaternion(0.0f, 0.0f, Random.Range(0f, 1000f), 100)) as GameObject);
+                _currentParticleEffets.Add(Instantiate(_particleEffect, new Vector3(Random.Range(0, _arrayOfShapes.GetUpperBound(0) + 1), Random.Range(0, _arrayOfShapes.GetUpperBound(1) + 1), -1), new Quaternion(0.0f, 0.0f, Random.Range(0f, 1000f), 100)));
             }
         }
         void killTimer(GameObject bomb)
@@ -1279,13 +1279,13 @@ namespace Completed
                                 if (attackGem == 900)
                                 {
                                     SoundSource.clip = ElectricAudio;
-                                    ParticleSystem particle = Instantiate(ElecParticle, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0), transform.rotation) as ParticleSystem;
+                                    ParticleSystem particle = Instantiate(ElecParticle, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0), transform.rotation);
                                     particle.Play();
                                     SoundSource.Play();
                                     if (gem == 5)
                                     {
                                         Destroy(_arrayOfShapes[j, k]);
-                                        GameObject square = (GameObject)Instantiate(_listOfGems[4], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                                        GameObject square = Instantiate(_listOfGems[4], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
                                         square.GetComponent<Renderer>().material.color = _arrayOfShapes[j, k].GetComponent<Renderer>().material.color;
                                         square.transform.parent = GameBoard.transform;
                                         square.tag = "4";
@@ -1303,7 +1303,7 @@ namespace Completed
                                     if (attackGem == 100)
                                     {
                                         SoundSource.clip = RadiationAudio;
-                                        ParticleSystem particle = Instantiate(RadiationParticle, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0), transform.rotation) as ParticleSystem;
+                                        ParticleSystem particle = Instantiate(RadiationParticle, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0), transform.rotation);
                                         particle.Play();
                                         SoundSource.Play();
                                         if (gem == 0)
@@ -1331,7 +1331,7 @@ namespace Completed
                                     if (attackGem == 200)
                                     {
                                         SoundSource.clip = FireAudio;
-                                        ParticleSystem particle = Instantiate(FireParticle, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0), transform.rotation) as ParticleSystem;
+                                        ParticleSystem particle = Instantiate(FireParticle, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0), transform.rotation);
                                         particle.Play();
                                         SoundSource.Play();
                                         if (gem == 0)
@@ -1359,7 +1359,7 @@ namespace Completed
                                     if (attackGem == 300)
                                     {
                                         SoundSource.clip = FireExtinguisherAudio;
-                                        ParticleSystem particle = Instantiate(FireExtinguisherParticle, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0), transform.rotation) as ParticleSystem;
+                                        ParticleSystem particle = Instantiate(FireExtinguisherParticle, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0), transform.rotation);
                                         particle.Play();
                                         SoundSource.Play();
                                         if (gem == 0)
@@ -1387,7 +1387,7 @@ namespace Completed
                                     if (attackGem == 400)
                                     {
                                         SoundSource.clip = IceAudio;
-                                        ParticleSystem particle = Instantiate(IceParticle, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0), transform.rotation) as ParticleSystem;
+                                        ParticleSystem particle = Instantiate(IceParticle, new Vector3(_arrayOfShapes[j, k].transform.position.x, _arrayOfShapes[j, k].transform.position.y, 0), transform.rotation);
                                         particle.Play();
                                         SoundSource.Play();
                                         if (gem == 0)
@@ -1422,7 +1422,7 @@ namespace Completed
                                 {
                                     Destroy(_arrayOfShapes[j, k]);
                                     Score(newGem);
-                                    GameObject go = Instantiate(timer, new Vector3(tempYpos, tempXpos, -5f), transform.rotation) as GameObject;
+                                    GameObject go = Instantiate(timer, new Vector3(tempYpos, tempXpos, -5f), transform.rotation);
                                     go.layer = 6;
                                     go.GetComponent<TextMesh>().fontSize = 80;
                                     go.GetComponent<TextMesh>().text = _scoreIncrement.ToString()+"  ";
@@ -1430,7 +1430,7 @@ namespace Completed
                                     Destroy(go, .82f);
                                     if (gem >= 0)
                                     {
-                                        GameObject square = (GameObject)Instantiate(_listOfGems[newGem], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                                        GameObject square = Instantiate(_listOfGems[newGem], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
                                         square.transform.parent = GameBoard.transform;
                                         square.tag = newGem.ToString();
                                         if (_arrayOfShapes[j, k].GetComponent<Renderer>().material.color == Color.white)

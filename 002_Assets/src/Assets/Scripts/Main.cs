@@ -418,7 +418,7 @@ namespace Completed
                                 infectToCount3++;
                             }
 
-                            GameObject _gem = Instantiate(_listOfGems[rand], new Vector3(temp, temp1, 0f), transform.rotation) as GameObject;
+                            GameObject _gem = Instantiate(_listOfGems[rand], new Vector3(temp, temp1, 0f), transform.rotation);
                             _gem.transform.parent = GameBoard.transform;
                             _gem.tag = rand.ToString();
                             _arrayOfShapes[x, y] = _gem;
@@ -466,7 +466,7 @@ namespace Completed
                                 infectToCount3++;
                             }
 
-                            GameObject _gem = Instantiate(_listOfGems[g], new Vector3(temp, temp1, 0f), transform.rotation) as GameObject;
+                            GameObject _gem = Instantiate(_listOfGems[g], new Vector3(temp, temp1, 0f), transform.rotation);
                             _gem.transform.parent = GameBoard.transform;
 
                             if (g == 5)
@@ -519,7 +519,7 @@ namespace Completed
                         {
 
                             int r = 6;
-                            GameObject _gem = Instantiate(_listOfGems[r], new Vector3(temp, temp1, 0f), transform.rotation) as GameObject;
+                            GameObject _gem = Instantiate(_listOfGems[r], new Vector3(temp, temp1, 0f), transform.rotation);
                             _gem.transform.parent = GameBoard.transform;
                             _gem.tag = "1000";
                             _arrayOfShapes[x, y] = _gem;
@@ -530,34 +530,34 @@ namespace Completed
 
                         if (substrings[i] == "p1")
                         {
-                            GameObject pattern1 = Instantiate(p1Pattern, new Vector3(temp, temp1, 0f), transform.rotation) as GameObject;
+                            GameObject pattern1 = Instantiate(p1Pattern, new Vector3(temp, temp1, 0f), transform.rotation);
                             pattern1.transform.parent = GameBoard.transform;
                             _arrayOfBackground[x, y] = pattern1;
                             p1size = p1size + 1;
                         }
                         if (substrings[i] == "p2")
                         {
-                            GameObject pattern2 = Instantiate(p2Pattern, new Vector3(temp, temp1, 0f), transform.rotation) as GameObject;
+                            GameObject pattern2 = Instantiate(p2Pattern, new Vector3(temp, temp1, 0f), transform.rotation);
                             pattern2.transform.parent = GameBoard.transform;
                             _arrayOfBackground[x, y] = pattern2;
                             p2size = p2size + 1;
                         }
                         if (substrings[i] == "p3")
                         {
-                            GameObject pattern3 = Instantiate(p3Pattern, new Vector3(temp, temp1, 0f), transform.rotation) as GameObject;
+                            GameObject pattern3 = Instantiate(p3Pattern, new Vector3(temp, temp1, 0f), transform.rotation);
                             pattern3.transform.parent = GameBoard.transform;
                             _arrayOfBackground[x, y] = pattern3;
                             p3size = p3size + 1;
                         }
                         if (substrings[i] == "o")
                         {
-                            GameObject backgroundTile = Instantiate(background, new Vector3(temp, temp1, 0f), transform.rotation) as GameObject;
+                            GameObject backgroundTile = Instantiate(background, new Vector3(temp, temp1, 0f), transform.rotation);
                             backgroundTile.transform.parent = GameBoard.transform;
                             _arrayOfBackground[x, y] = backgroundTile;
                         }
                         if (substrings[i] == "b")
                         {
-                            GameObject blankTile = Instantiate(_listOfGems[6], new Vector3(temp, temp1, 0f), transform.rotation) as GameObject;
+                            GameObject blankTile = Instantiate(_listOfGems[6], new Vector3(temp, temp1, 0f), transform.rotation);
                             blankTile.transform.parent = GameBoard.transform;
                             _arrayOfBackground[x, y] = blankTile;
                             blankCount++;
@@ -586,7 +586,7 @@ namespace Completed
                         c = Int32.Parse(substrings1[i0]);
                     }
                     
-                    GameObject _directions = Instantiate(_listOfDirections[c], new Vector3(0.9f + 1f * i0, 7.5f, -0.2f), transform.rotation) as GameObject;
+                    GameObject _directions = Instantiate(_listOfDirections[c], new Vector3(0.9f + 1f * i0, 7.5f, -0.2f), transform.rotation);
                     _directions.transform.parent = GameBoard.transform;
 
                     if (i0 > numOfAttackersToDisplay)
@@ -618,7 +618,7 @@ namespace Completed
                         c = Int32.Parse(substrings3[i0]);
                     }
 
-                    GameObject attackerObject = Instantiate(_listOfAttackers[c], new Vector3(0.9f + 1f * i0, 7.5f, -0.15f), transform.rotation) as GameObject;
+                    GameObject attackerObject = Instantiate(_listOfAttackers[c], new Vector3(0.9f + 1f * i0, 7.5f, -0.15f), transform.rotation);
                     attackerObject.transform.parent = GameBoard.transform;
 
                     if (i0 > numOfAttackersToDisplay)
@@ -1405,7 +1405,7 @@ namespace Completed
                            
                             ScoretimeRemaining = ScoretimeRemaining+.5f;
 
-                            GameObject No1 = Instantiate(timer, new Vector3(_arrayOfShapes[x, y].transform.position.x, _arrayOfShapes[x, y].transform.position.y, 0f), transform.rotation) as GameObject;
+                            GameObject No1 = Instantiate(timer, new Vector3(_arrayOfShapes[x, y].transform.position.x, _arrayOfShapes[x, y].transform.position.y, 0f), transform.rotation);
                             No1.layer = 6;
                             No1.GetComponent<TextMesh>().fontSize = 80;
                             No1.GetComponent<TextMesh>().text = "250";
@@ -1449,7 +1449,7 @@ namespace Completed
             {
                 _currentParticleEffets.Add(Instantiate(_particleEffect, new Vector3(Random.Range(0, _arrayOfShapes.GetUpperBound(0) + 1), 
                     Random.Range(0, _arrayOfShapes.GetUpperBound(1) + 1), -1), 
-                    new Quaternion(0f, 0f, Random.Range(0f, 1000f), 100f)) as GameObject);
+                    new Quaternion(0f, 0f, Random.Range(0f, 1000f), 100f)));
             }
         }
 
@@ -1527,7 +1527,7 @@ namespace Completed
                                 
                                 SoundSource.clip = ElectricAudio;
 
-                                ParticleSystem partSystemObj = Instantiate(ElecParticle, new Vector3(_arrayOfShapes[xx, yy].transform.position.x, _arrayOfShapes[xx, yy].transform.position.y, 0f), transform.rotation) as ParticleSystem;
+                                ParticleSystem partSystemObj = Instantiate(ElecParticle, new Vector3(_arrayOfShapes[xx, yy].transform.position.x, _arrayOfShapes[xx, yy].transform.position.y, 0f), transform.rotation);
                                 partSystemObj.Play();
                                 SoundSource.Play();
                              
@@ -1535,7 +1535,7 @@ namespace Completed
                                 if (gem == 5)
                                 {
                                     Destroy(_arrayOfShapes[xx, yy]);
-                                    GameObject _gem = Instantiate(_listOfGems[4], new Vector3(temp, temp1, 0f), transform.rotation) as GameObject;
+                                    GameObject _gem = Instantiate(_listOfGems[4], new Vector3(temp, temp1, 0f), transform.rotation);
                                     _gem.GetComponent<Renderer>().material.color = _arrayOfShapes[xx,yy].GetComponent<Renderer>().material.color;
                                     _gem.transform.parent = GameBoard.transform;
                                     _gem.tag = "4";
@@ -1554,7 +1554,7 @@ namespace Completed
                                 {
                                     SoundSource.clip = RadiationAudio;
                                    
-                                    ParticleSystem partSystemObj = Instantiate(RadiationParticle, new Vector3(_arrayOfShapes[xx, yy].transform.position.x, _arrayOfShapes[xx, yy].transform.position.y, 0f), transform.rotation) as ParticleSystem;
+                                    ParticleSystem partSystemObj = Instantiate(RadiationParticle, new Vector3(_arrayOfShapes[xx, yy].transform.position.x, _arrayOfShapes[xx, yy].transform.position.y, 0f), transform.rotation);
                                     partSystemObj.Play();
                                     SoundSource.Play();
                                     
@@ -1586,7 +1586,7 @@ namespace Completed
                                 {
                                     SoundSource.clip = FireAudio;
                                     
-                                    ParticleSystem partSystemObj = Instantiate(FireParticle, new Vector3(_arrayOfShapes[xx, yy].transform.position.x, _arrayOfShapes[xx, yy].transform.position.y, 0f), transform.rotation) as ParticleSystem;
+                                    ParticleSystem partSystemObj = Instantiate(FireParticle, new Vector3(_arrayOfShapes[xx, yy].transform.position.x, _arrayOfShapes[xx, yy].transform.position.y, 0f), transform.rotation);
                                     partSystemObj.Play();
                                     SoundSource.Play();
 
@@ -1617,7 +1617,7 @@ namespace Completed
                                 {
                                     SoundSource.clip = FireExtinguisherAudio;
                                     
-                                    ParticleSystem partSystemObj = Instantiate(FireExtinguisherParticle, new Vector3(_arrayOfShapes[xx, yy].transform.position.x, _arrayOfShapes[xx, yy].transform.position.y, 0f), transform.rotation) as ParticleSystem;
+                                    ParticleSystem partSystemObj = Instantiate(FireExtinguisherParticle, new Vector3(_arrayOfShapes[xx, yy].transform.position.x, _arrayOfShapes[xx, yy].transform.position.y, 0f), transform.rotation);
                                     partSystemObj.Play();
                                     SoundSource.Play();
 
@@ -1649,7 +1649,7 @@ namespace Completed
                                 {
                                     SoundSource.clip = IceAudio;
 
-                                    ParticleSystem partSystemObj = Instantiate(IceParticle, new Vector3(_arrayOfShapes[xx, yy].transform.position.x, _arrayOfShapes[xx, yy].transform.position.y, 0f), transform.rotation) as ParticleSystem;
+                                    ParticleSystem partSystemObj = Instantiate(IceParticle, new Vector3(_arrayOfShapes[xx, yy].transform.position.x, _arrayOfShapes[xx, yy].transform.position.y, 0f), transform.rotation);
                                     partSystemObj.Play();
                                     SoundSource.Play();
 
@@ -1687,7 +1687,7 @@ namespace Completed
                             {
                                 Destroy(_arrayOfShapes[xx, yy]);
                                 Score(newGem);
-                                GameObject No1 = Instantiate(timer, new Vector3(temp, temp1, -5f), transform.rotation) as GameObject;
+                                GameObject No1 = Instantiate(timer, new Vector3(temp, temp1, -5f), transform.rotation);
                                 No1.layer = 6;
                                 No1.GetComponent<TextMesh>().fontSize = 80;
                                 No1.GetComponent<TextMesh>().text = _scoreIncrement.ToString() + "  ";
@@ -1698,7 +1698,7 @@ namespace Completed
                                 if (gem >= 0)
                                 {
                                   
-                                    GameObject _gem = Instantiate(_listOfGems[newGem], new Vector3(temp, temp1, 0f), transform.rotation) as GameObject;
+                                    GameObject _gem = Instantiate(_listOfGems[newGem], new Vector3(temp, temp1, 0f), transform.rotation);
                                     _gem.transform.parent = GameBoard.transform;
                                     _gem.tag = newGem.ToString();
                                     int c = 0;
