@@ -167,12 +167,9 @@ namespace Completed
             LevelName.text = LevelName.text + "Random";
             LevelNumber.text = m_levelnumber.ToString();
 
-            float randomGoal;
-            randomGoal = Random.Range(25, 64);
+            float randomGoal = Random.Range(25, 64);
             
-            int randomInfect;
-            randomInfect = Random.Range(0, 5);
-            infectTo = randomInfect;
+            infectTo = Random.Range(0, 5);
             
             GoalAmountToWin1 = Mathf.RoundToInt(randomGoal / 100 * _gridWidth * _gridHeight); //25 to 63 percent of the board
             PercentText.text = 0 + "/" + GoalAmountToWin1.ToString();
@@ -281,8 +278,7 @@ namespace Completed
             beakerLevel3 = levelContainer.Levels[0].BeakerLevel3;
 
             //startscreen
-            Text startscreen;
-            startscreen = beginning.GetComponentInChildren<Text>();
+            Text startscreen = beginning.GetComponentInChildren<Text>();
             startscreen.text = levelContainer.Levels[0].GoalText;
 
             timeRemaining = levelContainer.Levels[0].BombTime;
@@ -308,12 +304,9 @@ namespace Completed
             _arrayOfBackground = new GameObject[_gridWidth, _gridHeight];
             _arrayOfAttackers = new GameObject[_attackers];
             _arrayOfDirections = new GameObject[_attackers];
-            string[] tempArray;
+            string[] tempArray = levelContainer.Levels[0].Board.Split(',');
 
-            tempArray = levelContainer.Levels[0].Board.Split(',');
-
-            int a;
-            a = 0;
+            int a = 0;
             pat = 0;
             bombcount = 0;
             float tempYpos = 0f;
@@ -349,12 +342,10 @@ namespace Completed
                         tempXpos = Mathf.Round(tempXpos * 100f) / 100f;
                     }
                     
-                        int z;
-                        z = int.Parse(tempArray[a]);
+                        int z = int.Parse(tempArray[a]);
                         if (z == -1)
                         {
-                            int gemIndex;
-                            gemIndex = Random.Range(_BeginningGemIndex, (_EndGemMinusIndex + 1));
+                            int gemIndex = Random.Range(_BeginningGemIndex, (_EndGemMinusIndex + 1));
                             
                             //setting up the infect-to blocks
                             if (gemIndex == infectTo)
@@ -375,8 +366,7 @@ namespace Completed
                             square.tag = gemIndex.ToString();
 
                             _arrayOfShapes[j, k] = square;
-                            int colorIndex;
-                            colorIndex = Random.Range(0, colorList.Length);
+                            int colorIndex = Random.Range(0, colorList.Length);
                             square.GetComponent<Renderer>().material.color = colorList[colorIndex];
 
                             _arrayOfShapes [j, k] = square;
@@ -384,45 +374,41 @@ namespace Completed
                         }
                         else if(z > -1)
                         {
-                            int tz;
-                            tz = z;
-                            if (tz == infectTo)
+                            if (z == infectTo)
                             {
                                 infectToCount++;
                             }
-                            if (tz == infectTo2)
+                            if (z == infectTo2)
                             {
                                 infectToCount2++;
                             }
-                            if (tz == infectTo3)
+                            if (z == infectTo3)
                             {
                                 infectToCount3++;
                             }
                             
-                            GameObject square = Instantiate(_listOfGems[tz], new Vector3(tempYpos, tempXpos, 0f), transform.rotation);
+                            GameObject square = Instantiate(_listOfGems[z], new Vector3(tempYpos, tempXpos, 0f), transform.rotation);
                             square.transform.parent = GameBoard.transform;
-                            if (tz == 5)
+                            if (z == 5)
                             {   
                                 BombBackground.SetActive(true);
                                 BombTimerText.gameObject.SetActive(true);
                                 BombTimerText.text = ":" + timeRemaining.ToString();
                                 _arrayOfBombs[bombcounter] = BombTimerText;
                                 bombcounter++;
-                                tz = tz + bombsize;
+                                z = z + bombsize;
                             }
-                            square.tag = tz.ToString();
+                            square.tag = z.ToString();
                             
 
-                            int colorIndex;
-                            colorIndex = Random.Range(0, colorList.Length);
+                            int colorIndex = Random.Range(0, colorList.Length);
                             square.GetComponent<Renderer>().material.color = colorList[colorIndex];
                             
                             _arrayOfShapes[j, k] = square;
                         }
                         else
                         {
-                            int x = 6;
-                            GameObject square1 = Instantiate(_listOfGems[x], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                            GameObject square1 = Instantiate(_listOfGems[6], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
                             square1.transform.parent = GameBoard.transform;
                             square1.tag = "1000";
                             _arrayOfShapes[j, k] = square1;
@@ -468,20 +454,15 @@ namespace Completed
 
                 }             
             }
-            string[] tempDir;
-
-            tempDir = levelContainer.Levels[0].Directions.Split(',');
+            string[] tempDir = levelContainer.Levels[0].Directions.Split(',');
             
             for (int l = 0; l < _attackers; l++)
             {
                 if (int.Parse(tempDir[l]) == -1)
                 {
-                    string[] tempRangeDir;
-                    tempRangeDir = levelContainer.Levels[0].RangeOfDirections.Split(',');
+                    string[] tempRangeDir = levelContainer.Levels[0].RangeOfDirections.Split(',');
 
-                    int randomDirection;
-                    randomDirection = Random.Range(int.Parse(tempRangeDir[0]), (int.Parse(tempRangeDir[1]) + 1));
-                    tempDir[l] = randomDirection.ToString();
+                    tempDir[l] = Random.Range(int.Parse(tempRangeDir[0]), (int.Parse(tempRangeDir[1]) + 1)).ToString();
                 }
                 GameObject square = Instantiate(_listOfDirections[int.Parse(tempDir[l])], new Vector3(0.9f + l, 7.5f, -0.2f), transform.rotation);
                 square.transform.parent = GameBoard.transform;
@@ -493,19 +474,15 @@ namespace Completed
                 _arrayOfDirections[l] = square;
             }
 
-            string[] tempAtt;
-            tempAtt = levelContainer.Levels[0].Attackers.Split(',');
+            string[] tempAtt = levelContainer.Levels[0].Attackers.Split(',');
 
             for (int l = 0; l < _attackers; l++)
             {
                 if (int.Parse(tempAtt[l]) == -1)
                 {
-                    string[] tempRangeAtt;
-                    tempRangeAtt = levelContainer.Levels[0].RangeOfAttackers.Split(',');
+                    string[] tempRangeAtt = levelContainer.Levels[0].RangeOfAttackers.Split(',');
 
-                    int randomAttacker;
-                    randomAttacker = Random.Range(int.Parse(tempRangeAtt[0]), (int.Parse(tempRangeAtt[1]) + 1));
-                    tempAtt[l] = randomAttacker.ToString();
+                    tempAtt[l] = Random.Range(int.Parse(tempRangeAtt[0]), (int.Parse(tempRangeAtt[1]) + 1)).ToString();
                 }
                 GameObject square = Instantiate(_listOfAttackers[int.Parse(tempAtt[l])], new Vector3(0.9f + l, 7.5f, -0.15f), transform.rotation);
                 square.transform.parent = GameBoard.transform;
@@ -542,9 +519,7 @@ namespace Completed
                             ThoughtBubble.transform.localPosition = new Vector3(levelContainer.Levels[0].TutorialMessages[i].TextAreaPositionX, levelContainer.Levels[0].TutorialMessages[i].TextAreaPositionY, 0);
                             ThoughtBubble.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(levelContainer.Levels[0].TutorialMessages[i].TextAreaWidth, levelContainer.Levels[0].TutorialMessages[i].TextAreaHeight);
 
-                            AudioClip audio;
-                            audio = Resources.Load<AudioClip>(levelContainer.Levels[0].TutorialMessages[i].Audio);
-                            IntroAudioSource.clip = audio;
+                            IntroAudioSource.clip = Resources.Load<AudioClip>(levelContainer.Levels[0].TutorialMessages[i].Audio);
                             IntroAudioSource.Play();
 
                             if (levelContainer.Levels[0].TutorialMessages[i].HasPointer == 1)
@@ -567,10 +542,8 @@ namespace Completed
                                 ThoughtBubble.transform.localPosition = new Vector3(levelContainer.Levels[0].TutorialMessages[i].TextAreaPositionX, levelContainer.Levels[0].TutorialMessages[i].TextAreaPositionY, 0);
                                 ThoughtBubble.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(levelContainer.Levels[0].TutorialMessages[i].TextAreaWidth, levelContainer.Levels[0].TutorialMessages[i].TextAreaHeight);
 
-                                AudioClip audio;
-                                audio = Resources.Load<AudioClip>(levelContainer.Levels[0].TutorialMessages[i].Audio);
                                 IntroAudioSource.Stop();
-                                IntroAudioSource.clip = audio;
+                                IntroAudioSource.clip = Resources.Load<AudioClip>(levelContainer.Levels[0].TutorialMessages[i].Audio);
                                 IntroAudioSource.Play();
 
                                 if (levelContainer.Levels[0].TutorialMessages[i].HasPointer == 1)
@@ -678,8 +651,7 @@ namespace Completed
             {
                 InfoButton.enabled = false;
                 //add up the moves remaining
-                int mremaining;
-                mremaining = int.Parse(MovesText.text);
+                int mremaining = int.Parse(MovesText.text);
                 movesLeftOver = _attackers;
                 _attackers = 0;
                 if (mremaining > 0)
@@ -789,15 +761,11 @@ namespace Completed
                                 attackGem = int.Parse(_arrayOfAttackers[turn].tag);
 
                                 attack(attackX, attackY);
-                                string tempDirections;
-                                tempDirections = _arrayOfDirections[turn].tag;
-                                string[] dir;
-                                dir = tempDirections.Split(',');
+                                string[] dir = _arrayOfDirections[turn].tag.Split(',');
 
                                 for (int i = 0; i < dir.Length; i++)
                                 {
-                                    string tempDir;
-                                    tempDir = dir[i];
+                                    string tempDir = dir[i];
                                     if (tempDir == "-1")
                                     {
                                         int tempNum = Random.Range(0, 8);
@@ -972,8 +940,7 @@ namespace Completed
                                 }
                             }
                         }
-                        int moveText;
-                        moveText = int.Parse(MovesText.text);
+                        int moveText = int.Parse(MovesText.text);
                         moveText--;
                         MovesText.text = moveText.ToString();
                     }
@@ -1199,19 +1166,16 @@ namespace Completed
         }
         void killTimer(GameObject bomb)
         {
-            float posx;
-            posx = 0;
+            float posx = 0;
             for (int j = 0; j <= _arrayOfBombs.Length - 1; j++)
             {
                 if (_arrayOfBombs[j]) //if there is a timer
                 {
                     posx = _arrayOfBombs[j].transform.position.x + .2f;
                     posx = Mathf.Round(posx * 100f) / 100f;
-                    float tposx;
-                    tposx = posx - bomb.transform.position.x;
+                    float tposx = posx - bomb.transform.position.x;
                     tposx = Mathf.Round(tposx * 100f) / 100f;
-                    float tposy;
-                    tposy = _arrayOfBombs[j].transform.position.y - bomb.transform.position.y;
+                    float tposy = _arrayOfBombs[j].transform.position.y - bomb.transform.position.y;
                     tposy = Mathf.Round(tposy * 100f) / 100f;
                     if (tposx == 0f)
                     {
@@ -1225,11 +1189,9 @@ namespace Completed
         }
         void attack(float x, float y)
         {
-            float tempYpos;
-            tempYpos = 0;
+            float tempYpos = 0;
             
-            float tempXpos;
-            tempXpos = 0;
+            float tempXpos = 0;
 
             for (int j = 0; j <= _gridWidth - 1; j++)
             {
@@ -1259,12 +1221,10 @@ namespace Completed
                     {
                         if (_arrayOfShapes[j, k].tag != null && _arrayOfShapes[j, k].tag != "1000") //1000 for walls which will not ever be able to be hit, the reason we do this is cause we dont delete walls we need it for proper coordinates
                         {
-                            float distX;
-                            distX = _arrayOfShapes[j, k].transform.position.x - _FirstObject.transform.position.x;
+                            float distX = _arrayOfShapes[j, k].transform.position.x - _FirstObject.transform.position.x;
                             distX = Mathf.Round(distX * 100f) / 100f;
                             
-                            float distY;
-                            distY = _arrayOfShapes[j, k].transform.position.y - _FirstObject.transform.position.y;
+                            float distY = _arrayOfShapes[j, k].transform.position.y - _FirstObject.transform.position.y;
                             distY = Mathf.Round(distY * 100f) / 100f;
                             if (distX == x && distY == y)
                             {
@@ -1435,8 +1395,7 @@ namespace Completed
                                         square.tag = newGem.ToString();
                                         if (_arrayOfShapes[j, k].GetComponent<Renderer>().material.color == Color.white)
                                         {
-                                            int colorIndex;
-                                            colorIndex = Random.Range(0, 3);
+                                            int colorIndex = Random.Range(0, 3);
                                             square.GetComponent<Renderer>().material.color = colorList[colorIndex];
                                         }
                                         else

@@ -395,8 +395,7 @@ namespace Completed
                             temp1 = temp1 + 0.8f;
                             temp1 = Mathf.Round(temp1 * 100f) / 100f;
                         }
-                        int res;
-                        res = Int32.Parse(substrings[i]);
+                        int res = Int32.Parse(substrings[i]);
                         if (res == -1)
                         {
                             int rand = Random.Range(_BeginningGemIndex, _EndGemMinusIndex + 1);
@@ -518,8 +517,7 @@ namespace Completed
                         if (res <= -2)
                         {
 
-                            int r = 6;
-                            GameObject _gem = Instantiate(_listOfGems[r], new Vector3(temp, temp1, 0f), transform.rotation);
+                            GameObject _gem = Instantiate(_listOfGems[6], new Vector3(temp, temp1, 0f), transform.rotation);
                             _gem.transform.parent = GameBoard.transform;
                             _gem.tag = "1000";
                             _arrayOfShapes[x, y] = _gem;
@@ -577,9 +575,7 @@ namespace Completed
                     if (Int32.Parse(substrings1[i0]) == -1)
                     {
                         string[] substrings2 = (levelContainer.Levels[0].RangeOfDirections).Split(',');
-                        int rand = Random.Range(Int32.Parse(substrings2[0]), Int32.Parse(substrings2[1]) + 1);
-                        
-                        c = rand;
+                        c = Random.Range(Int32.Parse(substrings2[0]), Int32.Parse(substrings2[1]) + 1);
                     }
                     else
                     {
@@ -609,9 +605,7 @@ namespace Completed
                     if (Int32.Parse(substrings3[i0]) == -1)
                     {
                         string[] substrings2 = (levelContainer.Levels[0].RangeOfAttackers).Split(',');
-                        int rand = Random.Range(Int32.Parse(substrings2[0]), Int32.Parse(substrings2[1]) + 1);
-
-                        c = rand;
+                        c = Random.Range(Int32.Parse(substrings2[0]), Int32.Parse(substrings2[1]) + 1);
                     }
                     else
                     {
@@ -634,8 +628,7 @@ namespace Completed
                 //set initial timer for scoring
                 ScoretimeRemaining = 1.4f;
 
-                var infectto = levelContainer.Levels[0].InfectTo;
-                if (infectto == 100)
+                if (levelContainer.Levels[0].InfectTo == 100)
                 {
                     //for credits
                     UI.SetActive(false);
@@ -675,8 +668,7 @@ namespace Completed
                             ThoughtBubble.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(levelContainer.Levels[0].TutorialMessages[i].TextAreaWidth, levelContainer.Levels[0].TutorialMessages[i].TextAreaHeight);
 
 
-                            var a = Resources.Load<AudioClip>(levelContainer.Levels[0].TutorialMessages[i].Audio);
-                            IntroAudioSource.clip = a;
+                            IntroAudioSource.clip = Resources.Load<AudioClip>(levelContainer.Levels[0].TutorialMessages[i].Audio);
                             IntroAudioSource.Play();
                             if (levelContainer.Levels[0].TutorialMessages[i].HasPointer == 1)
                             {
@@ -697,9 +689,8 @@ namespace Completed
                                 TutorialText.text = levelContainer.Levels[0].TutorialMessages[i].Text;
                                 ThoughtBubble.transform.localPosition = new Vector3(levelContainer.Levels[0].TutorialMessages[i].TextAreaPositionX, levelContainer.Levels[0].TutorialMessages[i].TextAreaPositionY, 0f);
                                 ThoughtBubble.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(levelContainer.Levels[0].TutorialMessages[i].TextAreaWidth, levelContainer.Levels[0].TutorialMessages[i].TextAreaHeight);
-                                var a = Resources.Load<AudioClip>(levelContainer.Levels[0].TutorialMessages[i].Audio);
                                 IntroAudioSource.Stop();
-                                IntroAudioSource.clip = a;
+                                IntroAudioSource.clip = Resources.Load<AudioClip>(levelContainer.Levels[0].TutorialMessages[i].Audio);
                                 IntroAudioSource.Play();
 
                                 if (levelContainer.Levels[0].TutorialMessages[i].HasPointer == 1)
@@ -1076,8 +1067,7 @@ namespace Completed
                                 attackGem = Int32.Parse(_arrayOfAttackers[turn].tag);
                                 attack(attackX, attackY);//perform attack based on _attackers emitter is not affected by pre direction
 
-                                string stringToSplit = _arrayOfDirections[turn].tag;
-                                string[] splittedString = stringToSplit.Split(',');
+                                string[] splittedString = _arrayOfDirections[turn].tag.Split(',');
 
                                 #region iterate through directions
                                 for (int z = 0; z < splittedString.Length; z++)//iterate thorugh directions
@@ -1087,12 +1077,10 @@ namespace Completed
                                     #region Random Directions
                                     if (testString == "-1")
                                     {
-                                        int a;
-                                        a = Random.Range(0, 8);
+                                        int a = Random.Range(0, 8);
                                         if (a >= 4)
                                         {
-                                            int b;
-                                            b = Random.Range(8, 12);
+                                            int b = Random.Range(8, 12);
                                             switch (b)
                                             {
                                                 case 8:
