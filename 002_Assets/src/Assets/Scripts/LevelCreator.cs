@@ -309,8 +309,8 @@ namespace Completed
             int a = 0;
             pat = 0;
             bombcount = 0;
-            float tempYpos = 0f;
-            float tempXpos = 0f;
+            float posX = 0f;
+            float posY = 0f;
             for (int z = 0; z <= (_gridWidth * _gridHeight * 2) - 1; z++) //*2 to represent the posibility of a pattern
             {
                 if (tempArray[z] == "5")
@@ -323,23 +323,23 @@ namespace Completed
             {
                 if (j == 0)
                 {
-                    tempYpos = 0;
+                    posX = 0;
                 }
                 else
                 {
-                    tempYpos = tempYpos + .8f;
-                    tempYpos = Mathf.Round(tempYpos * 100f) / 100f;
+                    posX = posX + .8f;
+                    posX = Mathf.Round(posX * 100f) / 100f;
                 }
                 for (int k = 0; k <= _gridHeight - 1; k++)
                 {
                     if (k == 0)
                     {
-                        tempXpos = 0;
+                        posY = 0;
                     }
                     else
                     {
-                        tempXpos = tempXpos + .8f;
-                        tempXpos = Mathf.Round(tempXpos * 100f) / 100f;
+                        posY = posY + .8f;
+                        posY = Mathf.Round(posY * 100f) / 100f;
                     }
                     
                         int z = int.Parse(tempArray[a]);
@@ -361,7 +361,7 @@ namespace Completed
                                 infectToCount3++;
                             }
                             
-                            GameObject square = Instantiate(_listOfGems[gemIndex], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                            GameObject square = Instantiate(_listOfGems[gemIndex], new Vector3(posX, posY, 0), transform.rotation);
                             square.transform.parent = GameBoard.transform;
                             square.tag = gemIndex.ToString();
 
@@ -387,7 +387,7 @@ namespace Completed
                                 infectToCount3++;
                             }
                             
-                            GameObject square = Instantiate(_listOfGems[z], new Vector3(tempYpos, tempXpos, 0f), transform.rotation);
+                            GameObject square = Instantiate(_listOfGems[z], new Vector3(posX, posY, 0f), transform.rotation);
                             square.transform.parent = GameBoard.transform;
                             if (z == 5)
                             {   
@@ -408,7 +408,7 @@ namespace Completed
                         }
                         else
                         {
-                            GameObject square1 = Instantiate(_listOfGems[6], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                            GameObject square1 = Instantiate(_listOfGems[6], new Vector3(posX, posY, 0), transform.rotation);
                             square1.transform.parent = GameBoard.transform;
                             square1.tag = "1000";
                             _arrayOfShapes[j, k] = square1;
@@ -417,34 +417,34 @@ namespace Completed
 
                             if (tempArray[a] == "p1")
                             {
-                                GameObject square2 = Instantiate(p1Pattern, new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                                GameObject square2 = Instantiate(p1Pattern, new Vector3(posX, posY, 0), transform.rotation);
                                 square2.transform.parent = GameBoard.transform;
                                 _arrayOfBackground[j, k] = square2;
                                 p1size++;
                             }
                             if (tempArray[a] == "p2")
                             {
-                                GameObject square3 = Instantiate(p2Pattern, new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                                GameObject square3 = Instantiate(p2Pattern, new Vector3(posX, posY, 0), transform.rotation);
                                 square3.transform.parent = GameBoard.transform;
                                 _arrayOfBackground[j, k] = square3;
                                 p2size++;
                             }
                             if (tempArray[a] == "p3")
                             {
-                                GameObject square4 = Instantiate(p3Pattern, new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                                GameObject square4 = Instantiate(p3Pattern, new Vector3(posX, posY, 0), transform.rotation);
                                 square4.transform.parent = GameBoard.transform;
                                 _arrayOfBackground[j, k] = square4;
                                 p3size++;
                             }
                             if (tempArray[a] == "o")
                             {
-                                GameObject background1 = Instantiate(background, new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                                GameObject background1 = Instantiate(background, new Vector3(posX, posY, 0), transform.rotation);
                                 background1.transform.parent = GameBoard.transform;
                                 _arrayOfBackground[j, k] = background1;
                             }
                             if (tempArray[a] == "b")
                             {
-                                GameObject blank = Instantiate(_listOfGems[6], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                                GameObject blank = Instantiate(_listOfGems[6], new Vector3(posX, posY, 0), transform.rotation);
                                 blank.transform.parent = GameBoard.transform;
                                 _arrayOfBackground[j, k] = blank;
                                 blankCount++;
@@ -1189,32 +1189,32 @@ namespace Completed
         }
         void attack(float x, float y)
         {
-            float tempYpos = 0;
+            float posX = 0;
             
-            float tempXpos = 0;
+            float posY = 0;
 
             for (int j = 0; j <= _gridWidth - 1; j++)
             {
                 if (j == 0)
                 {
-                    tempYpos = 0;
+                    posX = 0;
                 }
                 else
                 {
-                    tempYpos = tempYpos + .8f;
-                    tempYpos = Mathf.Round(tempYpos * 100f) / 100f;
+                    posX = posX + .8f;
+                    posX = Mathf.Round(posX * 100f) / 100f;
                 }
 
                 for (int k = 0; k <= _gridHeight - 1; k++)
                 {
                     if (k == 0)
                     {
-                        tempXpos = 0;
+                        posY = 0;
                     }
                     else
                     {
-                        tempXpos = tempXpos + .8f;
-                        tempXpos = Mathf.Round(tempXpos * 100f) / 100f;
+                        posY = posY + .8f;
+                        posY = Mathf.Round(posY * 100f) / 100f;
                     }
 
                     if (_arrayOfShapes[j, k] != null)
@@ -1245,7 +1245,7 @@ namespace Completed
                                     if (gem == 5)
                                     {
                                         Destroy(_arrayOfShapes[j, k]);
-                                        GameObject square = Instantiate(_listOfGems[4], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                                        GameObject square = Instantiate(_listOfGems[4], new Vector3(posX, posY, 0), transform.rotation);
                                         square.GetComponent<Renderer>().material.color = _arrayOfShapes[j, k].GetComponent<Renderer>().material.color;
                                         square.transform.parent = GameBoard.transform;
                                         square.tag = "4";
@@ -1382,7 +1382,7 @@ namespace Completed
                                 {
                                     Destroy(_arrayOfShapes[j, k]);
                                     Score(newGem);
-                                    GameObject go = Instantiate(timer, new Vector3(tempYpos, tempXpos, -5f), transform.rotation);
+                                    GameObject go = Instantiate(timer, new Vector3(posX, posY, -5f), transform.rotation);
                                     go.layer = 6;
                                     go.GetComponent<TextMesh>().fontSize = 80;
                                     go.GetComponent<TextMesh>().text = _scoreIncrement.ToString()+"  ";
@@ -1390,7 +1390,7 @@ namespace Completed
                                     Destroy(go, .82f);
                                     if (gem >= 0)
                                     {
-                                        GameObject square = Instantiate(_listOfGems[newGem], new Vector3(tempYpos, tempXpos, 0), transform.rotation);
+                                        GameObject square = Instantiate(_listOfGems[newGem], new Vector3(posX, posY, 0), transform.rotation);
                                         square.transform.parent = GameBoard.transform;
                                         square.tag = newGem.ToString();
                                         if (_arrayOfShapes[j, k].GetComponent<Renderer>().material.color == Color.white)

@@ -361,8 +361,8 @@ namespace Completed
                 int i = 0;
                 pat = 0;
                 bombcount = 0;
-                float temp = 0f;
-                float temp1 = 0f;
+                float posX = 0f;
+                float posY = 0f;
                 for (int y = 0; y < _gridWidth * _gridHeight * 2; y++)
                 {
                     if (substrings[y] == "5")
@@ -376,24 +376,24 @@ namespace Completed
                 {
                     if (x == 0)
                     {
-                        temp = 0f;
+                        posX = 0f;
                     }
                     else
                     {
-                        temp = temp + 0.8f;
-                        temp = Mathf.Round(temp * 100f) / 100f;
+                        posX = posX + 0.8f;
+                        posX = Mathf.Round(posX * 100f) / 100f;
 
                     }
                     for (int y = 0; y <= _gridHeight-1; y++)
                     {
                         if (y == 0)
                         {
-                            temp1 = 0f;
+                            posY = 0f;
                         }
                         else
                         {
-                            temp1 = temp1 + 0.8f;
-                            temp1 = Mathf.Round(temp1 * 100f) / 100f;
+                            posY = posY + 0.8f;
+                            posY = Mathf.Round(posY * 100f) / 100f;
                         }
                         int res = Int32.Parse(substrings[i]);
                         if (res == -1)
@@ -417,7 +417,7 @@ namespace Completed
                                 infectToCount3++;
                             }
 
-                            GameObject _gem = Instantiate(_listOfGems[rand], new Vector3(temp, temp1, 0f), transform.rotation);
+                            GameObject _gem = Instantiate(_listOfGems[rand], new Vector3(posX, posY, 0f), transform.rotation);
                             _gem.transform.parent = GameBoard.transform;
                             _gem.tag = rand.ToString();
                             _arrayOfShapes[x, y] = _gem;
@@ -465,7 +465,7 @@ namespace Completed
                                 infectToCount3++;
                             }
 
-                            GameObject _gem = Instantiate(_listOfGems[g], new Vector3(temp, temp1, 0f), transform.rotation);
+                            GameObject _gem = Instantiate(_listOfGems[g], new Vector3(posX, posY, 0f), transform.rotation);
                             _gem.transform.parent = GameBoard.transform;
 
                             if (g == 5)
@@ -517,7 +517,7 @@ namespace Completed
                         if (res <= -2)
                         {
 
-                            GameObject _gem = Instantiate(_listOfGems[6], new Vector3(temp, temp1, 0f), transform.rotation);
+                            GameObject _gem = Instantiate(_listOfGems[6], new Vector3(posX, posY, 0f), transform.rotation);
                             _gem.transform.parent = GameBoard.transform;
                             _gem.tag = "1000";
                             _arrayOfShapes[x, y] = _gem;
@@ -528,34 +528,34 @@ namespace Completed
 
                         if (substrings[i] == "p1")
                         {
-                            GameObject pattern1 = Instantiate(p1Pattern, new Vector3(temp, temp1, 0f), transform.rotation);
+                            GameObject pattern1 = Instantiate(p1Pattern, new Vector3(posX, posY, 0f), transform.rotation);
                             pattern1.transform.parent = GameBoard.transform;
                             _arrayOfBackground[x, y] = pattern1;
                             p1size = p1size + 1;
                         }
                         if (substrings[i] == "p2")
                         {
-                            GameObject pattern2 = Instantiate(p2Pattern, new Vector3(temp, temp1, 0f), transform.rotation);
+                            GameObject pattern2 = Instantiate(p2Pattern, new Vector3(posX, posY, 0f), transform.rotation);
                             pattern2.transform.parent = GameBoard.transform;
                             _arrayOfBackground[x, y] = pattern2;
                             p2size = p2size + 1;
                         }
                         if (substrings[i] == "p3")
                         {
-                            GameObject pattern3 = Instantiate(p3Pattern, new Vector3(temp, temp1, 0f), transform.rotation);
+                            GameObject pattern3 = Instantiate(p3Pattern, new Vector3(posX, posY, 0f), transform.rotation);
                             pattern3.transform.parent = GameBoard.transform;
                             _arrayOfBackground[x, y] = pattern3;
                             p3size = p3size + 1;
                         }
                         if (substrings[i] == "o")
                         {
-                            GameObject backgroundTile = Instantiate(background, new Vector3(temp, temp1, 0f), transform.rotation);
+                            GameObject backgroundTile = Instantiate(background, new Vector3(posX, posY, 0f), transform.rotation);
                             backgroundTile.transform.parent = GameBoard.transform;
                             _arrayOfBackground[x, y] = backgroundTile;
                         }
                         if (substrings[i] == "b")
                         {
-                            GameObject blankTile = Instantiate(_listOfGems[6], new Vector3(temp, temp1, 0f), transform.rotation);
+                            GameObject blankTile = Instantiate(_listOfGems[6], new Vector3(posX, posY, 0f), transform.rotation);
                             blankTile.transform.parent = GameBoard.transform;
                             _arrayOfBackground[x, y] = blankTile;
                             blankCount++;
@@ -1467,30 +1467,30 @@ namespace Completed
 	    private void attack(float x, float y)
 	    {
 	        //calculate the distance between clicked object and other objects
-	        float temp = 0f;
-	        float temp1 = 0f;
+	        float posX = 0f;
+	        float posY = 0f;
 	        for (int xx = 0; xx <= _gridWidth - 1; xx++)
 	        {
 	            if (xx == 0)
 	            {
-	                temp = 0f;
+	                posX = 0f;
 	            }
 	            else
 	            {
-	                temp = temp + 0.8f;
-	                temp = Mathf.Round(temp * 100f) / 100f;
+	                posX = posX + 0.8f;
+	                posX = Mathf.Round(posX * 100f) / 100f;
 
 	            }
 	            for (int yy = 0; yy <= _gridHeight - 1; yy++)
 	            {
 	                if (yy == 0)
 	                {
-	                    temp1 = 0f;
+	                    posY = 0f;
 	                }
 	                else
 	                {
-	                    temp1 = temp1 + 0.8f;
-	                    temp1 = Mathf.Round(temp1 * 100f) / 100f;
+	                    posY = posY + 0.8f;
+	                    posY = Mathf.Round(posY * 100f) / 100f;
 	                }
                     if (_arrayOfShapes[xx, yy] != null && _arrayOfShapes[xx, yy].tag != null && _arrayOfShapes[xx, yy].tag != "1000")
                     {
@@ -1523,7 +1523,7 @@ namespace Completed
                                 if (gem == 5)
                                 {
                                     Destroy(_arrayOfShapes[xx, yy]);
-                                    GameObject _gem = Instantiate(_listOfGems[4], new Vector3(temp, temp1, 0f), transform.rotation);
+                                    GameObject _gem = Instantiate(_listOfGems[4], new Vector3(posX, posY, 0f), transform.rotation);
                                     _gem.GetComponent<Renderer>().material.color = _arrayOfShapes[xx,yy].GetComponent<Renderer>().material.color;
                                     _gem.transform.parent = GameBoard.transform;
                                     _gem.tag = "4";
@@ -1675,7 +1675,7 @@ namespace Completed
                             {
                                 Destroy(_arrayOfShapes[xx, yy]);
                                 Score(newGem);
-                                GameObject No1 = Instantiate(timer, new Vector3(temp, temp1, -5f), transform.rotation);
+                                GameObject No1 = Instantiate(timer, new Vector3(posX, posY, -5f), transform.rotation);
                                 No1.layer = 6;
                                 No1.GetComponent<TextMesh>().fontSize = 80;
                                 No1.GetComponent<TextMesh>().text = _scoreIncrement.ToString() + "  ";
@@ -1686,7 +1686,7 @@ namespace Completed
                                 if (gem >= 0)
                                 {
                                   
-                                    GameObject _gem = Instantiate(_listOfGems[newGem], new Vector3(temp, temp1, 0f), transform.rotation);
+                                    GameObject _gem = Instantiate(_listOfGems[newGem], new Vector3(posX, posY, 0f), transform.rotation);
                                     _gem.transform.parent = GameBoard.transform;
                                     _gem.tag = newGem.ToString();
                                     int c = 0;
