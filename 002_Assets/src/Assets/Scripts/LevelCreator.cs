@@ -35,7 +35,7 @@ namespace Completed
         int _scoreTotal;
         public Text HighScoreText;
         public Text ScoreText;
-        int inthighscore2;
+        int highScore;
 
         public Text FloatingScoreText;
         public Font ScoreFont;
@@ -295,8 +295,8 @@ namespace Completed
 
             MovesText.text = levelContainer.Levels[0].Moves.ToString();
             _attackers = levelContainer.Levels[0].Moves;
-			inthighscore2 = PlayerPrefs.GetInt ("playerlevel" + m_levelnumber + "Score");
-            HighScoreText.text = HighScoreText.text + inthighscore2.ToString ();
+			highScore = PlayerPrefs.GetInt ("playerlevel" + m_levelnumber + "Score");
+            HighScoreText.text = HighScoreText.text + highScore.ToString ();
             turn = 0;
             
             //create the array
@@ -304,7 +304,7 @@ namespace Completed
             _arrayOfBackground = new GameObject[_gridWidth, _gridHeight];
             _arrayOfAttackers = new GameObject[_attackers];
             _arrayOfDirections = new GameObject[_attackers];
-            string[] tempArray = levelContainer.Levels[0].Board.Split(',');
+            string[] boardEntries = levelContainer.Levels[0].Board.Split(',');
 
             int a = 0;
             pat = 0;
@@ -313,7 +313,7 @@ namespace Completed
             float posY = 0f;
             for (int z = 0; z <= (_gridWidth * _gridHeight * 2) - 1; z++) //*2 to represent the posibility of a pattern
             {
-                if (tempArray[z] == "5")
+                if (boardEntries[z] == "5")
                 {
                     bombcount++;
                 }
@@ -342,7 +342,7 @@ namespace Completed
                         posY = Mathf.Round(posY * 100f) / 100f;
                     }
                     
-                        int z = int.Parse(tempArray[a]);
+                        int z = int.Parse(boardEntries[a]);
                         if (z == -1)
                         {
                             int gemIndex = Random.Range(_BeginningGemIndex, (_EndGemMinusIndex + 1));
@@ -408,41 +408,41 @@ namespace Completed
                         }
                         else
                         {
-                            GameObject square1 = Instantiate(_listOfGems[6], new Vector3(posX, posY, 0), transform.rotation);
-                            square1.transform.parent = GameBoard.transform;
-                            square1.tag = "1000";
-                            _arrayOfShapes[j, k] = square1;
+                            GameObject square = Instantiate(_listOfGems[6], new Vector3(posX, posY, 0), transform.rotation);
+                            square.transform.parent = GameBoard.transform;
+                            square.tag = "1000";
+                            _arrayOfShapes[j, k] = square;
                            }
                             a++;
 
-                            if (tempArray[a] == "p1")
+                            if (boardEntries[a] == "p1")
                             {
-                                GameObject square2 = Instantiate(p1Pattern, new Vector3(posX, posY, 0), transform.rotation);
-                                square2.transform.parent = GameBoard.transform;
-                                _arrayOfBackground[j, k] = square2;
+                                GameObject pattern1 = Instantiate(p1Pattern, new Vector3(posX, posY, 0), transform.rotation);
+                                pattern1.transform.parent = GameBoard.transform;
+                                _arrayOfBackground[j, k] = pattern1;
                                 p1size++;
                             }
-                            if (tempArray[a] == "p2")
+                            if (boardEntries[a] == "p2")
                             {
-                                GameObject square3 = Instantiate(p2Pattern, new Vector3(posX, posY, 0), transform.rotation);
-                                square3.transform.parent = GameBoard.transform;
-                                _arrayOfBackground[j, k] = square3;
+                                GameObject pattern2 = Instantiate(p2Pattern, new Vector3(posX, posY, 0), transform.rotation);
+                                pattern2.transform.parent = GameBoard.transform;
+                                _arrayOfBackground[j, k] = pattern2;
                                 p2size++;
                             }
-                            if (tempArray[a] == "p3")
+                            if (boardEntries[a] == "p3")
                             {
-                                GameObject square4 = Instantiate(p3Pattern, new Vector3(posX, posY, 0), transform.rotation);
-                                square4.transform.parent = GameBoard.transform;
-                                _arrayOfBackground[j, k] = square4;
+                                GameObject pattern3 = Instantiate(p3Pattern, new Vector3(posX, posY, 0), transform.rotation);
+                                pattern3.transform.parent = GameBoard.transform;
+                                _arrayOfBackground[j, k] = pattern3;
                                 p3size++;
                             }
-                            if (tempArray[a] == "o")
+                            if (boardEntries[a] == "o")
                             {
-                                GameObject background1 = Instantiate(background, new Vector3(posX, posY, 0), transform.rotation);
-                                background1.transform.parent = GameBoard.transform;
-                                _arrayOfBackground[j, k] = background1;
+                                GameObject backgroundTile = Instantiate(background, new Vector3(posX, posY, 0), transform.rotation);
+                                backgroundTile.transform.parent = GameBoard.transform;
+                                _arrayOfBackground[j, k] = backgroundTile;
                             }
-                            if (tempArray[a] == "b")
+                            if (boardEntries[a] == "b")
                             {
                                 GameObject blank = Instantiate(_listOfGems[6], new Vector3(posX, posY, 0), transform.rotation);
                                 blank.transform.parent = GameBoard.transform;
@@ -454,17 +454,17 @@ namespace Completed
 
                 }             
             }
-            string[] tempDir = levelContainer.Levels[0].Directions.Split(',');
+            string[] directionIndexes = levelContainer.Levels[0].Directions.Split(',');
             
             for (int l = 0; l < _attackers; l++)
             {
-                if (int.Parse(tempDir[l]) == -1)
+                if (int.Parse(directionIndexes[l]) == -1)
                 {
-                    string[] tempRangeDir = levelContainer.Levels[0].RangeOfDirections.Split(',');
+                    string[] range = levelContainer.Levels[0].RangeOfDirections.Split(',');
 
-                    tempDir[l] = Random.Range(int.Parse(tempRangeDir[0]), (int.Parse(tempRangeDir[1]) + 1)).ToString();
+                    directionIndexes[l] = Random.Range(int.Parse(range[0]), (int.Parse(range[1]) + 1)).ToString();
                 }
-                GameObject square = Instantiate(_listOfDirections[int.Parse(tempDir[l])], new Vector3(0.9f + l, 7.5f, -0.2f), transform.rotation);
+                GameObject square = Instantiate(_listOfDirections[int.Parse(directionIndexes[l])], new Vector3(0.9f + l, 7.5f, -0.2f), transform.rotation);
                 square.transform.parent = GameBoard.transform;
                 if (l > numOfAttackersToDisplay)
                 {
@@ -474,17 +474,17 @@ namespace Completed
                 _arrayOfDirections[l] = square;
             }
 
-            string[] tempAtt = levelContainer.Levels[0].Attackers.Split(',');
+            string[] attackerIndexes = levelContainer.Levels[0].Attackers.Split(',');
 
             for (int l = 0; l < _attackers; l++)
             {
-                if (int.Parse(tempAtt[l]) == -1)
+                if (int.Parse(attackerIndexes[l]) == -1)
                 {
-                    string[] tempRangeAtt = levelContainer.Levels[0].RangeOfAttackers.Split(',');
+                    string[] range = levelContainer.Levels[0].RangeOfAttackers.Split(',');
 
-                    tempAtt[l] = Random.Range(int.Parse(tempRangeAtt[0]), (int.Parse(tempRangeAtt[1]) + 1)).ToString();
+                    attackerIndexes[l] = Random.Range(int.Parse(range[0]), (int.Parse(range[1]) + 1)).ToString();
                 }
-                GameObject square = Instantiate(_listOfAttackers[int.Parse(tempAtt[l])], new Vector3(0.9f + l, 7.5f, -0.15f), transform.rotation);
+                GameObject square = Instantiate(_listOfAttackers[int.Parse(attackerIndexes[l])], new Vector3(0.9f + l, 7.5f, -0.15f), transform.rotation);
                 square.transform.parent = GameBoard.transform;
                 if (l > numOfAttackersToDisplay)
                 {
@@ -721,7 +721,7 @@ namespace Completed
                         }
                     }
 
-                    EndHighScore.text = EndHighScore.text + " " + inthighscore2;
+                    EndHighScore.text = EndHighScore.text + " " + highScore;
                     EndShowing = true;
                 }
                 CountScore();
@@ -761,12 +761,12 @@ namespace Completed
                                 attackGem = int.Parse(_arrayOfAttackers[turn].tag);
 
                                 attack(attackX, attackY);
-                                string[] dir = _arrayOfDirections[turn].tag.Split(',');
+                                string[] directions = _arrayOfDirections[turn].tag.Split(',');
 
-                                for (int i = 0; i < dir.Length; i++)
+                                for (int i = 0; i < directions.Length; i++)
                                 {
-                                    string tempDir = dir[i];
-                                    if (tempDir == "-1")
+                                    string direction = directions[i];
+                                    if (direction == "-1")
                                     {
                                         int tempNum = Random.Range(0, 8);
                                         if (tempNum >= 4)
@@ -775,16 +775,16 @@ namespace Completed
                                             switch (tempNum1)
                                             {
                                                 case 8:
-                                                    tempDir = "08";
+                                                    direction = "08";
                                                     break;
                                                 case 9:
-                                                    tempDir = "09";
+                                                    direction = "09";
                                                     break;
                                                 case 10:
-                                                    tempDir = "10";
+                                                    direction = "10";
                                                     break;
                                                 case 11:
-                                                    tempDir = "11";
+                                                    direction = "11";
                                                     break;
                                             }
                                         }
@@ -793,21 +793,21 @@ namespace Completed
                                             switch (tempNum)
                                             {
                                                 case 0:
-                                                    tempDir = "00";
+                                                    direction = "00";
                                                     break;
                                                 case 1:
-                                                    tempDir = "01";
+                                                    direction = "01";
                                                     break;
                                                 case 2:
-                                                    tempDir = "02";
+                                                    direction = "02";
                                                     break;
                                                 case 3:
-                                                    tempDir = "03";
+                                                    direction = "03";
                                                     break;
                                             }
                                         }
                                     }
-                                    switch (tempDir)
+                                    switch (direction)
                                     {
                                         case "00":
                                             attackX = .8f;
@@ -940,9 +940,9 @@ namespace Completed
                                 }
                             }
                         }
-                        int moveText = int.Parse(MovesText.text);
-                        moveText--;
-                        MovesText.text = moveText.ToString();
+                        int moves = int.Parse(MovesText.text);
+                        moves--;
+                        MovesText.text = moves.ToString();
                     }
                 }
             }
@@ -1166,20 +1166,20 @@ namespace Completed
         }
         void killTimer(GameObject bomb)
         {
-            float posx = 0;
+            float bombx = 0;
             for (int j = 0; j <= _arrayOfBombs.Length - 1; j++)
             {
                 if (_arrayOfBombs[j]) //if there is a timer
                 {
-                    posx = _arrayOfBombs[j].transform.position.x + .2f;
-                    posx = Mathf.Round(posx * 100f) / 100f;
-                    float tposx = posx - bomb.transform.position.x;
-                    tposx = Mathf.Round(tposx * 100f) / 100f;
-                    float tposy = _arrayOfBombs[j].transform.position.y - bomb.transform.position.y;
-                    tposy = Mathf.Round(tposy * 100f) / 100f;
-                    if (tposx == 0f)
+                    bombx = _arrayOfBombs[j].transform.position.x + .2f;
+                    bombx = Mathf.Round(bombx * 100f) / 100f;
+                    float diffx = bombx - bomb.transform.position.x;
+                    diffx = Mathf.Round(diffx * 100f) / 100f;
+                    float diffy = _arrayOfBombs[j].transform.position.y - bomb.transform.position.y;
+                    diffy = Mathf.Round(diffy * 100f) / 100f;
+                    if (diffx == 0f)
                     {
-                        if (tposy == 0f)
+                        if (diffy == 0f)
                         {
                             _arrayOfBombs[j].text = ":00";
                         }

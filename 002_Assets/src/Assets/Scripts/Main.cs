@@ -51,7 +51,7 @@ namespace Completed
 	    private int _scoreTotal;                          //score totaliser
 	    public Text HighScoreText;
 	    public Text ScoreText;
-	    private int inthighscore2;                  //current highscore
+	    private int highScore;                  //current highscore
 	    public Text FloatingScoreText;                    //stores text score that floats above gameobject
         public Font ScoreFont;
 
@@ -344,8 +344,8 @@ namespace Completed
                 MovesText.text = levelContainer.Levels[0].Moves.ToString();
                 _attackers = levelContainer.Levels[0].Moves;
 
-                inthighscore2 = PlayerPrefs.GetInt("playerlevel" + m_levelnumber + "Score");
-                HighScoreText.text = HighScoreText.text + (inthighscore2).ToString();
+                highScore = PlayerPrefs.GetInt("playerlevel" + m_levelnumber + "Score");
+                HighScoreText.text = HighScoreText.text + (highScore).ToString();
                 
                 turn = 0;
                 #endregion
@@ -357,7 +357,7 @@ namespace Completed
                 _arrayOfDirections = new GameObject[_attackers];   //initialize _arrayOfDirections
 
                 #region Load 2D array
-                string[] substrings = (levelContainer.Levels[0].Board).Split(',');
+                string[] boardEntries = (levelContainer.Levels[0].Board).Split(',');
                 int i = 0;
                 pat = 0;
                 bombcount = 0;
@@ -365,7 +365,7 @@ namespace Completed
                 float posY = 0f;
                 for (int y = 0; y < _gridWidth * _gridHeight * 2; y++)
                 {
-                    if (substrings[y] == "5")
+                    if (boardEntries[y] == "5")
                     {
                         bombcount++;
                     }
@@ -395,7 +395,7 @@ namespace Completed
                             posY = posY + 0.8f;
                             posY = Mathf.Round(posY * 100f) / 100f;
                         }
-                        int res = Int32.Parse(substrings[i]);
+                        int res = Int32.Parse(boardEntries[i]);
                         if (res == -1)
                         {
                             int rand = Random.Range(_BeginningGemIndex, _EndGemMinusIndex + 1);
@@ -526,34 +526,34 @@ namespace Completed
                         i = i + 1;
 
 
-                        if (substrings[i] == "p1")
+                        if (boardEntries[i] == "p1")
                         {
                             GameObject pattern1 = Instantiate(p1Pattern, new Vector3(posX, posY, 0f), transform.rotation);
                             pattern1.transform.parent = GameBoard.transform;
                             _arrayOfBackground[x, y] = pattern1;
                             p1size = p1size + 1;
                         }
-                        if (substrings[i] == "p2")
+                        if (boardEntries[i] == "p2")
                         {
                             GameObject pattern2 = Instantiate(p2Pattern, new Vector3(posX, posY, 0f), transform.rotation);
                             pattern2.transform.parent = GameBoard.transform;
                             _arrayOfBackground[x, y] = pattern2;
                             p2size = p2size + 1;
                         }
-                        if (substrings[i] == "p3")
+                        if (boardEntries[i] == "p3")
                         {
                             GameObject pattern3 = Instantiate(p3Pattern, new Vector3(posX, posY, 0f), transform.rotation);
                             pattern3.transform.parent = GameBoard.transform;
                             _arrayOfBackground[x, y] = pattern3;
                             p3size = p3size + 1;
                         }
-                        if (substrings[i] == "o")
+                        if (boardEntries[i] == "o")
                         {
                             GameObject backgroundTile = Instantiate(background, new Vector3(posX, posY, 0f), transform.rotation);
                             backgroundTile.transform.parent = GameBoard.transform;
                             _arrayOfBackground[x, y] = backgroundTile;
                         }
-                        if (substrings[i] == "b")
+                        if (boardEntries[i] == "b")
                         {
                             GameObject blankTile = Instantiate(_listOfGems[6], new Vector3(posX, posY, 0f), transform.rotation);
                             blankTile.transform.parent = GameBoard.transform;
@@ -566,20 +566,20 @@ namespace Completed
                 #endregion
 
                 #region Load Directions
-                string[] substrings1 = (levelContainer.Levels[0].Directions).Split(',');
+                string[] directionIndexes = (levelContainer.Levels[0].Directions).Split(',');
 
                 #region declare _gem variable
                 for (int i0 = 0; i0 <= _attackers - 1; i0++)
                 {
                     int c;
-                    if (Int32.Parse(substrings1[i0]) == -1)
+                    if (Int32.Parse(directionIndexes[i0]) == -1)
                     {
-                        string[] substrings2 = (levelContainer.Levels[0].RangeOfDirections).Split(',');
-                        c = Random.Range(Int32.Parse(substrings2[0]), Int32.Parse(substrings2[1]) + 1);
+                        string[] range = (levelContainer.Levels[0].RangeOfDirections).Split(',');
+                        c = Random.Range(Int32.Parse(range[0]), Int32.Parse(range[1]) + 1);
                     }
                     else
                     {
-                        c = Int32.Parse(substrings1[i0]);
+                        c = Int32.Parse(directionIndexes[i0]);
                     }
                     
                     GameObject _directions = Instantiate(_listOfDirections[c], new Vector3(0.9f + 1f * i0, 7.5f, -0.2f), transform.rotation);
@@ -596,20 +596,20 @@ namespace Completed
                 #endregion
 
                 #region Load Attackers
-                string[] substrings3 = (levelContainer.Levels[0].Attackers).Split(',');
+                string[] attackerIndexes = (levelContainer.Levels[0].Attackers).Split(',');
 
                 #region declare _gem variable
                 for (int i0 = 0; i0 <= _attackers - 1; i0++)
                 {
                     int c;
-                    if (Int32.Parse(substrings3[i0]) == -1)
+                    if (Int32.Parse(attackerIndexes[i0]) == -1)
                     {
-                        string[] substrings2 = (levelContainer.Levels[0].RangeOfAttackers).Split(',');
-                        c = Random.Range(Int32.Parse(substrings2[0]), Int32.Parse(substrings2[1]) + 1);
+                        string[] range = (levelContainer.Levels[0].RangeOfAttackers).Split(',');
+                        c = Random.Range(Int32.Parse(range[0]), Int32.Parse(range[1]) + 1);
                     }
                     else
                     {
-                        c = Int32.Parse(substrings3[i0]);
+                        c = Int32.Parse(attackerIndexes[i0]);
                     }
 
                     GameObject attackerObject = Instantiate(_listOfAttackers[c], new Vector3(0.9f + 1f * i0, 7.5f, -0.15f), transform.rotation);
@@ -1000,7 +1000,7 @@ namespace Completed
                             PlayerPrefs.SetInt("playerlevel" + m_levelnumber + "Score", _scoreTotal);
                         }
                     }
-                    EndHighScore.text = EndHighScore.text + " " + inthighscore2;                  
+                    EndHighScore.text = EndHighScore.text + " " + highScore;                  
                     
                     EndShowing = true;
                 }
@@ -1067,15 +1067,15 @@ namespace Completed
                                 attackGem = Int32.Parse(_arrayOfAttackers[turn].tag);
                                 attack(attackX, attackY);//perform attack based on _attackers emitter is not affected by pre direction
 
-                                string[] splittedString = _arrayOfDirections[turn].tag.Split(',');
+                                string[] directions = _arrayOfDirections[turn].tag.Split(',');
 
                                 #region iterate through directions
-                                for (int z = 0; z < splittedString.Length; z++)//iterate thorugh directions
+                                for (int z = 0; z < directions.Length; z++)//iterate thorugh directions
                                 {
-                                    string testString = splittedString[z];
+                                    string direction = directions[z];
 
                                     #region Random Directions
-                                    if (testString == "-1")
+                                    if (direction == "-1")
                                     {
                                         int a = Random.Range(0, 8);
                                         if (a >= 4)
@@ -1084,16 +1084,16 @@ namespace Completed
                                             switch (b)
                                             {
                                                 case 8:
-                                                    testString = "08";
+                                                    direction = "08";
                                                     break;
                                                 case 9:
-                                                    testString = "09";
+                                                    direction = "09";
                                                     break;
                                                 case 10:
-                                                    testString = "10";
+                                                    direction = "10";
                                                     break;
                                                 case 11:
-                                                    testString = "11";
+                                                    direction = "11";
                                                     break;
                                             }
                                         }
@@ -1102,23 +1102,23 @@ namespace Completed
                                             switch (a)
                                             {
                                                 case 0:
-                                                    testString = "00";
+                                                    direction = "00";
                                                     break;
                                                 case 1:
-                                                    testString = "01";
+                                                    direction = "01";
                                                     break;
                                                 case 2:
-                                                    testString = "02";
+                                                    direction = "02";
                                                     break;
                                                 case 3:
-                                                    testString = "03";
+                                                    direction = "03";
                                                     break;
                                             }
                                         }
                                     }
                                     #endregion
 
-                                    switch (testString)  //change in direction
+                                    switch (direction)  //change in direction
                                     {
                                         case "00":
                                             attackX = 0.8f;
@@ -1256,9 +1256,9 @@ namespace Completed
 
                         }
 
-                        int I = Int32.Parse(MovesText.text);
-                        I = I - 1;
-                        MovesText.text = I.ToString();
+                        int moves = Int32.Parse(MovesText.text);
+                        moves = moves - 1;
+                        MovesText.text = moves.ToString();
                     }
                 }
             }
@@ -1393,12 +1393,12 @@ namespace Completed
                            
                             ScoretimeRemaining = ScoretimeRemaining+.5f;
 
-                            GameObject No1 = Instantiate(timer, new Vector3(_arrayOfShapes[x, y].transform.position.x, _arrayOfShapes[x, y].transform.position.y, 0f), transform.rotation);
-                            No1.layer = 6;
-                            No1.GetComponent<TextMesh>().fontSize = 80;
-                            No1.GetComponent<TextMesh>().text = "250";
-                            No1.tag = "Untagged";
-                            Destroy(No1, .5f);
+                            GameObject floatingScore = Instantiate(timer, new Vector3(_arrayOfShapes[x, y].transform.position.x, _arrayOfShapes[x, y].transform.position.y, 0f), transform.rotation);
+                            floatingScore.layer = 6;
+                            floatingScore.GetComponent<TextMesh>().fontSize = 80;
+                            floatingScore.GetComponent<TextMesh>().text = "250";
+                            floatingScore.tag = "Untagged";
+                            Destroy(floatingScore, .5f);
 
                             _scoreTotal = _scoreTotal + 250;
                             ScoreText.text = _scoreTotal.ToString();
@@ -1675,12 +1675,12 @@ namespace Completed
                             {
                                 Destroy(_arrayOfShapes[xx, yy]);
                                 Score(newGem);
-                                GameObject No1 = Instantiate(timer, new Vector3(posX, posY, -5f), transform.rotation);
-                                No1.layer = 6;
-                                No1.GetComponent<TextMesh>().fontSize = 80;
-                                No1.GetComponent<TextMesh>().text = _scoreIncrement.ToString() + "  ";
-                                No1.tag = "Untagged";
-                                Destroy(No1, 0.82f);
+                                GameObject floatingScore = Instantiate(timer, new Vector3(posX, posY, -5f), transform.rotation);
+                                floatingScore.layer = 6;
+                                floatingScore.GetComponent<TextMesh>().fontSize = 80;
+                                floatingScore.GetComponent<TextMesh>().text = _scoreIncrement.ToString() + "  ";
+                                floatingScore.tag = "Untagged";
+                                Destroy(floatingScore, 0.82f);
 
                                 #region re populate destroyed
                                 if (gem >= 0)
