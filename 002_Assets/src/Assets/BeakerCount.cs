@@ -20,10 +20,7 @@ public class BeakerCount : MonoBehaviour {
 			print(LowestLevel);
 			}
 		//add beaker count to gui text Object
-		GameObject emittingGO;
-		string stringGO = "BeakerCount";
-		emittingGO = GameObject.Find(stringGO);
-		emittingGO.GetComponent<Text>().text=string.Empty+intBeakerTotal;
+		GameObject.Find("BeakerCount").GetComponent<Text>().text=string.Empty+intBeakerTotal;
 
 
 
