@@ -768,11 +768,11 @@ namespace Completed
                                     string direction = directions[i];
                                     if (direction == "-1")
                                     {
-                                        int tempNum = Random.Range(0, 8);
-                                        if (tempNum >= 4)
+                                        int draw = Random.Range(0, 8);
+                                        if (draw >= 4)
                                         {
-                                            int tempNum1 = Random.Range(8, 12);
-                                            switch (tempNum1)
+                                            int diagonal = Random.Range(8, 12);
+                                            switch (diagonal)
                                             {
                                                 case 8:
                                                     direction = "08";
@@ -790,7 +790,7 @@ namespace Completed
                                         }
                                         else
                                         {
-                                            switch (tempNum)
+                                            switch (draw)
                                             {
                                                 case 0:
                                                     direction = "00";

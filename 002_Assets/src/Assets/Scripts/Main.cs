@@ -1077,11 +1077,11 @@ namespace Completed
                                     #region Random Directions
                                     if (direction == "-1")
                                     {
-                                        int a = Random.Range(0, 8);
-                                        if (a >= 4)
+                                        int draw = Random.Range(0, 8);
+                                        if (draw >= 4)
                                         {
-                                            int b = Random.Range(8, 12);
-                                            switch (b)
+                                            int diagonal = Random.Range(8, 12);
+                                            switch (diagonal)
                                             {
                                                 case 8:
                                                     direction = "08";
@@ -1099,7 +1099,7 @@ namespace Completed
                                         }
                                         else
                                         {
-                                            switch (a)
+                                            switch (draw)
                                             {
                                                 case 0:
                                                     direction = "00";
