@@ -40,7 +40,10 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Write(key, value.ToString(CultureInfo.InvariantCulture));
         public static void SetFloat(string key, float value) => Write(key, value.ToString("R", CultureInfo.InvariantCulture));
         public static void DeleteKey(string key) => Write(key, null);
-        public static void DeleteAll() => File.Delete(FilePath);
+        public static void DeleteAll()
+        {
+            if (File.Exists(FilePath)) File.Delete(FilePath);
+        }
     }
 
     //assets of the game's Resources folder, copied beside the build; missing art stays null
